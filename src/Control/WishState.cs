@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+using ProtoBuf;
+using GameBase.Config;
+using GameBase.Config.data;
+using GameBase.Type;
+using GameMgr;
+using GameMgr.dataMgr;
+using GameNetCenter.LocalDataType;
+using GameUI;
+using CircularScrollView;
+using GameBase.EventManager;
+using GameMap;
+using GameMap.CSprite;
+using GameBase.View;
+using GameBase.Sound;
+using GameNetCenter;
+using GameUI.PopDlg;
+using GameUI.View.ViewGame;
+using DG.Tweening;
+using GameUI.Model;
+
+namespace Control {
+    /// <summary>
+    /// NONE 0, START 1, COMPLETE 2. Marked for protobuf-net, so keep these numbers when adding
+    /// states.
+    /// </summary>
+    [Serializable]
+    [ProtoContract()]//愿望完成状态
+    public enum WishState {
+        NONE = 0,       //无
+        START,          //市场开始
+        COMPLETE        //市场完成
+    }
+}

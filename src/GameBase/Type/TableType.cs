@@ -1,0 +1,13 @@
+using UnityEngine;
+namespace GameBase.Type
+{
+    public enum TableType 
+    {
+        /// <summary>
+        /// Values 1 to 3; no member is 0.
+        /// </summary>
+        TABLE=1,
+        BOX =2,
+        ROOM = 3
+    }
+}

@@ -1,0 +1,27 @@
+using GameBase.Config;
+using GameBase.Config.data;
+using GameBase.EventManager;
+using GameBase.Type;
+using GameBase.View;
+using GameBase.View.PopDlg;
+using GameMap;
+using GameMap.CBehavior;
+using GameMgr;
+using GameNetCenter;
+using GameUI;
+using GameUI.Model;
+using LitJson;
+using UnityEngine;
+
+namespace GameUI
+{
+    public enum BoxRewardDataType
+    {
+        /// <summary>
+        /// NONE 0 is the default; GOLD_MARKET_REWARD is 1.
+        /// </summary>
+        NONE=0,
+        GOLD_MARKET_REWARD, //黄金摊贩奖励面板
+
+    }
+}

@@ -1,0 +1,26 @@
+using GameBase.Config;
+using GameBase.EventManager;
+using GameBase.Type;
+using GameBase.View.PopDlg;
+using GameMgr;
+using UnityEngine;
+
+using GameMap;
+using GameNetCenter;
+using GameUI;
+using CircularScrollView;
+using GameBase.Config.data;
+using GameUI.Model;
+
+namespace GameUI
+{
+    public enum FoodItemType
+    {
+        /// <summary>
+        /// Values 1 to 3; no member is 0.
+        /// </summary>
+        GOOD =1,
+        BAD =2 ,
+        DROP =3,
+    }
+}

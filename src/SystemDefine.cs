@@ -1,0 +1,227 @@
+/// <summary>
+/// Only some members have explicit numbers; the rest count up from the one before, so TEST2 is 2,
+/// ACCOUN_SELECT 4 and RECORD_SELECT 6. Add new events at the end, because inserting one renumbers
+/// every later implicit member.
+/// </summary>
+public enum EventType
+{
+    NULL                        = 0,
+
+    TEST1                       = 1,
+    TEST2,
+
+    //账户
+    ACCOUN_LIST                 = 3,
+    ACCOUN_SELECT,
+
+    //记录
+    RECORD_LIST                 = 5,
+    RECORD_SELECT,
+
+    //弹框
+    CLOSE_DLG,
+    CLOSE_ALL_DLG,
+    CLOSE_DLG_DONE,
+    UIBTN_NEXT_CLERK,
+    UIBTN_NEXT_CUSTOMER,
+    UIBTN_NEXT_MENU,
+    UIBTN_NEXT_CLERK_HANDBOOK,
+    UIBTN_NEXT_MENU_HANDBOOK,
+    UIBTN_NEXT_COLLECTION_HANDBOOK,
+    UIBTN_NEXT_CUSTOMER_HANDBOOK,
+
+    //页面
+    CLOSE_VIEW,
+    CLOSE_ALL_VIEW,
+
+    //点击
+    CLICK_MAP       = 19,
+    CLICK_OBJECT,
+
+    /// <summary>
+    /// From TIME_UPDATE (21) onward every value comes from its position, e.g. YEAR_UPDATE is 22 and
+    /// SEASON_UPDATE is 23.
+    /// </summary>
+    TIME_UPDATE     = 21,
+    YEAR_UPDATE,
+    SEASON_UPDATE,
+    SEASON_UPDATE_TIP,
+    
+    DAY_UPDATE,
+    MON_UPDATE,
+    TICK_CHANGE,
+    TILEMAP_READY,
+    OBJECT_READY,
+
+    MONEY_UPDATE,
+    GOLD_UPDATE,
+
+    LOGIN_START,
+    LOGIN_START2,
+    QUIT_GAME,
+    LOAD_MSG_BACK,
+    SDK_LOGIN,
+
+    UI_TIP,
+    UI_MAIN_TIP,
+    UI_MAIN_TIP2,
+
+    MAIN_TIP_RECORD,
+    
+    GAME_LVUP_END,
+    GAME_LVUP,
+
+    MAP_TYPE_UPDATE,
+    GET_BASEINFO,
+    GET_SETTING,
+    TABLE_UPDATE,
+    TABLE_LV_UPDATE,
+    TABLE_BUFF_CHANGE,
+    TABLE_ADD,
+    TABLE_POS_UPDATE,
+    BUILD_TABLE_END,
+    NEW_TABLE_ITEM,
+
+    NEW_ITEM,
+    NEW_COLLECT_ITEM,
+    MENU_ADD,
+    MENU_ATTR_UPDATE,
+    MENU_LV_UPDATE,
+    MENU_RECIPE_ADD,
+    ORDER_MENU_UPDATE,
+    MENU_MAIN_UPDATE,
+    MENU_FEATURES_UPDATE,
+    MENU_NEW_FEATURES,
+    MENU_CHEF_UPDATE,
+    MENU_FIT_FINISH,
+    MENU_RESEARCH_REFRESH,
+    MENU_RESEARCH_UPDATA,
+    MENU_RESEARCH,
+
+    CLERK_POS_UPDATE,
+    CLERK_WORK_UPDATE,
+    CLERK_SALARY_UPDATE,
+    CLERK_EXP_UPDATE,
+    CLERK_EXP_ADD,
+    CLERK_MOOD_UPDATE,
+    CLERK_MOOD_TYPE_UPDATE,
+    CLERK_ATTR_UPDATE,
+    CLERK_FIRE,
+    CLERK_ADD,
+    CLERK_ON_WORK,
+    CLERK_BUFF_CHANGE,
+    CLERK_MOOD_APPLY_LEAV,
+    CLERK_MOOD_LEAV,
+    CLERK_TRAIN,
+    CLERK_COUNT_UPDATE,
+    CLERK_NEW_SKILL,
+    CLERK_SKILL_UPDATE,
+    CLERK_BUFF_EFFECT,
+    CLERK_BUFF_REMOVE,
+    CLERK_LV_UP,
+    CLERK_TIP,
+    CLERK_HANDBOOK,
+    CLERK_PURCHASE_CHANGE,
+
+    ITEM_COUNT_UPDATE,
+    ITEM_ADD_REMOVE,
+
+    FOOD_ITEM_SELECT,
+
+    ITEM_PURCHASE,
+    
+    CUSTOMER_ADD,
+    CUSTOMER_BUFF_CHANGE,
+    CUSTOMER_EXP_CHANGE,
+    CUSTOMER_ENTER,
+    LIKE_UPDATE,
+    ENTER_CUSTOMER_UPDATE,
+    CUSTOMER_TARGET_CHANGE,
+    CUSTOMER_TALK,
+    CUSTOMER_STORY_TIP,
+
+    BUY_FOOD,
+    BUY_SHOP,
+    FOOD_MARKET_UPDATE,
+    BUY_MYSTERIOUS_ITEM,
+
+    HERO_MARKET_UPDATE,
+    HERO_BUY_CLERK,
+
+    //旅行
+    TRAVEL_UPDATE,
+    BEGAN_TRAVEL,
+    OPEN_TRAVEL,
+    TRAVEL_MV,
+    TRAVEL_MV_END,
+    TRAVEL_BUY,
+    TRAVEL_POS_DONE,
+    TRAVEL_POS_STEP_END,
+    TRAVEL_BAG_TIP,
+    TRAVEL_TALK_END,
+    TRAVEL_MARKET_UPDATE,
+    TRAVEL_STORE_UPDATE,
+    TRAVEL_MONRY_UPDATE,
+
+    CHOOSE_CLERK_ID,
+
+    //解锁
+    OPEN_FUNC,
+
+    TASK_UPDATE,
+    TASK_NEW,
+    TASK_COMPLETE,
+    WISH_UPDATE,
+    WISH_NEW,
+    TASK_TALK_END,
+
+    STRESS_START,
+    STRESS_NEW,
+
+    NEW_SCENE_BUFF,
+
+    CONTEST_UPDATE,
+    CONTEST_VOTE_UPDATE,
+
+    CUSTOMER_ENTER_CHANGE,
+
+    LETTER_UPDATE,
+    STRESS_UPDATE,
+
+    OPT_CHANGE,
+    POPULAR_UPDATE,
+    POPULAR_VALUE_SHOW,
+
+    WEALTH_NEW,
+    WEALTH_UPDATE,
+
+    TRIGGER,
+    TRIGGER_FOOD,
+    SCORE,
+    NOT_SCORE,
+
+    WAR_UPDATE,
+    WAR_START,
+
+    GUIDE_TASK_UPDATE,
+
+    CLOSE_TIP_EFFECT,
+
+    //活动
+    ADS_UPDATE,
+    RANDOM_TASK_UPDATE,
+    RANDOM_TASK_FLOWER_UPDATE,
+};
+
+///用时间代替帧数
+public enum PETimeUnit
+{
+    /// <summary>
+    /// Members run 0 to 4 from the smallest unit to the largest, so Millisecond is the default.
+    /// </summary>
+    Millisecond,
+    Second,
+    Minute,
+    Hour,
+    Day
+};
