@@ -7,6 +7,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Type = GameBase.Type;
+using LocalDataType = GameNetCenter.LocalDataType;
 
 namespace Control
 {
@@ -514,34 +515,34 @@ namespace Control
             {
                 int id = data.id;
                 int count = data.count;
-                if (data.type == (int)Type.ResType.RES_CUSTOMER)
+                if (data.type == (int)Type.RewardType.CUSTOMER)
                 {
                     ControlBase<CustomerCtrl>.GetIntance().AddCustomer(id);
                 }
-                else if (data.type == (int)Type.ResType.RES_INFOR)
+                else if (data.type == (int)Type.RewardType.MENU)
                 {
                     ControlBase<MenuCtrl>.GetIntance().AddMenuItem(id);
                 }
-                else if(data.type == (int)Type.ResType.RES_CLERK)
+                else if(data.type == (int)Type.RewardType.CLERK)
                 {
                     ControlBase<ClerkCtrl>.GetIntance().AddNewClerk(id);
                 }
-                else if (data.type == (int)Type.ResType.RES_ITEM)
+                else if (data.type == (int)Type.RewardType.ITEM)
                 {
                     ControlBase<BagCtrl>.GetIntance().AddBagItem(id, count * data.rewardCount);
                 }
-                else if (data.type == (int)Type.ResType.RES_TABLE)
+                else if (data.type == (int)Type.RewardType.TABLE)
                 {
                     ControlBase<TableCtrl>.GetIntance().AddTableBagItem(id, count * data.rewardCount);
-                }else if(data.type == (int)Type.ResType.RES_EFFECT)
+                }else if(data.type == (int)Type.RewardType.BUFF)
                 {
                     EventCenter.Send<int>(EventType.NEW_SCENE_BUFF,id);
                 }
-                else if (data.type == (int)Type.ResType.RES_COLLECT)
+                else if (data.type == (int)Type.RewardType.COLLECT)
                 {
                     this.AddCollectItem(id, count);
                 }
-                else if (data.type == (int)Type.ResType.RES_TASK)
+                else if (data.type == (int)Type.RewardType.TASK)
                 {
                     ControlBase<TaskCtrl>.GetIntance().AddTask(id);
                 }
@@ -615,7 +616,7 @@ namespace Control
                 itemReward data = new itemReward();
                 data.rewardId = rewardId;
                 data.id = (int)idList[1];
-                data.type = (int)Type.ResType.RES_ITEM;
+                data.type = (int)Type.RewardType.ITEM;
                 data.count = count;
                 if ((int)idList[0] == 1) {
                     data.rewardCount = mcount;
@@ -704,7 +705,7 @@ namespace Control
                 reward.count = 1;
                 reward.id = (int)effectValue[0];
                 reward.rewardCount = cionCount;
-                reward.type = (int)Type.ResType.RES_ITEM;
+                reward.type = (int)Type.RewardType.ITEM;
                 rewardItemList.Add(reward);
             }
             else if (subType == Type.ItemSubType.GOLD && effectType == Type.EffectType.RANDOM_ITEM)
@@ -727,7 +728,7 @@ namespace Control
                     LitJson.JsonData itemInfo = effectValue[id];
                     itemReward reward = new itemReward();
                     reward.id = (int)itemInfo[0];
-                    reward.type = (int)Type.ResType.RES_ITEM;
+                    reward.type = (int)Type.RewardType.ITEM;
                     reward.count = 1;
                     reward.rewardCount = (int)itemInfo[1];
                     rewardItemList.Add(reward);
@@ -749,7 +750,7 @@ namespace Control
                     itemReward reward = new itemReward();
                     reward.id = (int)itemInfo[0];
                     // Flower boxes grant table items, not bag items.
-                    reward.type = (int)Type.ResType.RES_TABLE;
+                    reward.type = (int)Type.RewardType.TABLE;
                     reward.count = 1;
                     reward.rewardCount = (int)itemInfo[1];
                     rewardItemList.Add(reward);
@@ -764,7 +765,7 @@ namespace Control
                     LitJson.JsonData itemInfo = effectValue[i];
                     itemReward reward = new itemReward();
                     reward.id = (int)itemInfo[0];
-                    reward.type = (int)Type.ResType.RES_TABLE;
+                    reward.type = (int)Type.RewardType.TABLE;
                     reward.count = count;
                     reward.rewardCount = (int)itemInfo[1];
                     rewardItemList.Add(reward);
@@ -777,7 +778,7 @@ namespace Control
                     LitJson.JsonData itemInfo = effectValue[i];
                     itemReward reward = new itemReward();
                     reward.id = (int)itemInfo[0];
-                    reward.type = (int)Type.ResType.RES_ITEM;
+                    reward.type = (int)Type.RewardType.ITEM;
                     reward.count = count;
                     reward.rewardCount = (int)itemInfo[1];
                     rewardItemList.Add(reward);
@@ -786,29 +787,29 @@ namespace Control
             return rewardItemList;
         }
 
-        public void RefreshRewardList(Text txtName, Text txtCount, Image imgIcon, int id, int rewardType, int count,int rewardId) {
+        public void RefreshRewardList(Text txtName, Text txtCount, Image imgIcon, int id, int rewardType, int count,int rewardId = 0) {
             // The views may be reused, so text, colour and scale are reset first; each branch then
             // sets only what applies to it.
             txtCount.text = "";
             txtCount.color = Color.white;
             imgIcon.transform.localScale = Vector3.one;
-            if (rewardType == (int)Type.ResType.RES_CUSTOMER){
+            if (rewardType == (int)Type.RewardType.CUSTOMER){
                 Dictionary<string, LitJson.JsonData> customerConfig = GameMgr.GameDataConfig.getConfigData(Constant.GAME_DATA_CUSTOMER, id);
                 imgIcon.sprite = Common.GetCustomerRoleSpr((string)customerConfig["res_name"]);
                 // Customers and clerks show no count.
                 txtCount.text = "";
                 txtName.text = (string)customerConfig["name"];
-            }else if (rewardType == (int)Type.ResType.RES_INFOR){
+            }else if (rewardType == (int)Type.RewardType.MENU){
                 Dictionary<string, LitJson.JsonData> menuConfig = GameMgr.GameDataConfig.getConfigData(Constant.GAME_DATA_MENU, id);
                 imgIcon.sprite = GameMgr.TextrueManager.GetUISpr(Constant.ITEM_ICON_PRE + (string)menuConfig["icon"]);
                 txtCount.text = count.ToString();
                 txtName.text = (string)menuConfig["name"];
-            }else if (rewardType == (int)Type.ResType.RES_CLERK){
+            }else if (rewardType == (int)Type.RewardType.CLERK){
                 Dictionary<string, LitJson.JsonData> clerkConfig = GameMgr.GameDataConfig.getConfigData(Constant.GAME_DATA_CLERK, id);
                 imgIcon.sprite = Common.GetClerkRoleSpr((string)clerkConfig["res_name"]);
                 txtCount.text = "";
                 txtName.text = (string)clerkConfig["name"];
-            }else if (rewardType == (int)Type.ResType.RES_ITEM) {
+            }else if (rewardType == (int)Type.RewardType.ITEM) {
                 Dictionary<string, LitJson.JsonData> itemInfo = GameMgr.GameDataConfig.getConfigData(Constant.GAME_DATA_ITEM, id);
                 if(id == 101) {
                     imgIcon.sprite = GameMgr.TextrueManager.GetUISpr(Constant.UI_PUBLIC + "-JinBi_Da");
@@ -830,7 +831,7 @@ namespace Control
                 }else {
                     txtCount.text = count.ToString();
                 }
-            }else if (rewardType == (int)Type.ResType.RES_TABLE) {
+            }else if (rewardType == (int)Type.RewardType.TABLE) {
                 Dictionary<string, LitJson.JsonData> tableConfig = GameMgr.GameDataConfig.getConfigData(Constant.GAME_DATA_MAP_RES_LV, id);
                 imgIcon.sprite = Common.GetTableSpr((string)tableConfig["table_name"]);
                 txtCount.text = count.ToString();
@@ -838,16 +839,16 @@ namespace Control
                 // Table and collection sprites are drawn at 0.6 scale; the reset above returns
                 // other types to full size.
                 imgIcon.transform.localScale = Vector3.one * 0.6f;
-            }else if(rewardType == (int)Type.ResType.RES_TASK) {
+            }else if(rewardType == (int)Type.RewardType.TASK) {
                 txtName.text = "任务";
                 txtCount.text = "";
                 imgIcon.sprite = GameMgr.TextrueManager.GetUISpr(Constant.ITEM_ICON_PRE + "item_none");
-            }else if (rewardType == (int)Type.ResType.RES_COLLECT) {
+            }else if (rewardType == (int)Type.RewardType.COLLECT) {
                 Dictionary<string, LitJson.JsonData> collectionConfig = GetConfigData(Constant.GAME_DATA_COLLECTION, id);
                 imgIcon.sprite = GameMgr.TextrueManager.GetUISpr(Constant.ITEM_ICON_PRE + (string)collectionConfig["icon"]);
                 txtName.text = (string)collectionConfig["name"];
                 imgIcon.transform.localScale = Vector3.one*0.6f;
-            }else if (rewardType == (int)Type.ResType.RES_EFFECT){
+            }else if (rewardType == (int)Type.RewardType.BUFF){
                 // A positive rewardId takes the name from the reward config; otherwise a fixed
                 // label is shown.
                 if(rewardId > 0) {
@@ -859,7 +860,7 @@ namespace Control
                     txtCount.text = "";
                     imgIcon.sprite = GameMgr.TextrueManager.GetUISpr(Constant.UI_MAIN + "-BenYue_RenQi"); 
                 }
-            }else if (rewardType == (int)Type.ResType.RES_SHAIZI) {
+            }else if (rewardType == (int)Type.RewardType.SHAIZI) {
                 if(rewardId > 0) {
                     Dictionary<string, LitJson.JsonData> rewardConfig = GetConfigData(Constant.GAME_DATA_REWARD, rewardId);
                     imgIcon.sprite = GameMgr.TextrueManager.GetUISpr(Constant.ITEM_ICON_PRE + "shaizi");
@@ -881,24 +882,24 @@ namespace Control
         /// tip popup. Tasks do nothing, and effects and dice show the reward name only when
         /// rewardId is positive.
         /// </summary>
-        public void OnClickReward(int id, int type, int count,int rewardId) {
-            if(type== (int)GameBase.Type.ResType.RES_CUSTOMER){//客户
+        public void OnClickReward(int id, int type, int count,int rewardId = 0) {
+            if(type== (int)GameBase.Type.RewardType.CUSTOMER){//客户
                 CustomerInfoData data = new CustomerInfoData();
                 data.customerId = id;
                 data.showType = DlgShowType.SHOP;
                 data.money = 0;
                 UIMgr.PopupUI(Constant.UI_CUSTOMER, data);
-            }else if(type == (int)GameBase.Type.ResType.RES_INFOR) {//信息
+            }else if(type == (int)GameBase.Type.RewardType.MENU) {//信息
                 FoodInfoData data = new FoodInfoData();
                 data.foodId = id;
                 data.showType = DlgShowType.SHOP;
                 UIMgr.PopupUI(Constant.UI_INFORMATION, data);
-            }else if(type==(int)GameBase.Type.ResType.RES_CLERK){
+            }else if(type==(int)GameBase.Type.RewardType.CLERK){
                 ClerkInfoData data = new ClerkInfoData();
                 data.clerkId = id;
                 data.type = DlgShowType.BAG;
                 UIMgr.PopupUI(Constant.UI_CLERK_INFO, data);
-            }else if(type==(int)GameBase.Type.ResType.RES_ITEM) {
+            }else if(type==(int)GameBase.Type.RewardType.ITEM) {
                 // The tip popups take a list of three values: 0, the id, then the count.
                 List<int> dataList = new List<int>();
                 dataList.Add(0);
@@ -906,7 +907,7 @@ namespace Control
                 dataList.Add(count);
 
                 UIMgr.PopupUI(Constant.UI_TIP_ITEM, dataList);
-            }else if(type == (int)GameBase.Type.ResType.RES_TABLE) {
+            }else if(type == (int)GameBase.Type.RewardType.TABLE) {
                 List<int> dataList = new List<int>();
                 dataList.Add(0);
                 dataList.Add(id);
@@ -914,13 +915,13 @@ namespace Control
 
                 UIMgr.PopupUI(Constant.UI_TIP_TABLE, dataList);
             }
-            else if(type == (int)GameBase.Type.ResType.RES_TASK) {
-            }else if(type == (int)GameBase.Type.ResType.RES_EFFECT) {
+            else if(type == (int)GameBase.Type.RewardType.TASK) {
+            }else if(type == (int)GameBase.Type.RewardType.BUFF) {
                 if(rewardId > 0) {
                     Dictionary<string, LitJson.JsonData> rewardConfig = GetConfigData(Constant.GAME_DATA_REWARD, rewardId);
                     EventCenter.Send<string>(EventType.UI_TIP, (string)rewardConfig["name"]);
                 }
-            }else if (type == (int)GameBase.Type.ResType.RES_SHAIZI){
+            }else if (type == (int)GameBase.Type.RewardType.SHAIZI){
                 if(rewardId > 0) {
                     Dictionary<string, LitJson.JsonData> rewardConfig = GetConfigData(Constant.GAME_DATA_REWARD, rewardId);
                     EventCenter.Send<string>(EventType.UI_TIP, (string)rewardConfig["name"]);

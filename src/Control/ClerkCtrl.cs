@@ -2767,7 +2767,7 @@ namespace Control
         /// <param name="menuList"></param>
         /// <param name="speed"></param>
         /// <returns></returns>
-        public float CookTimeCalculate(List<MenuInfo> menuList, float speed)
+        public float CookTimeCalculate(List<GameBase.Type.MenuInfo> menuList, float speed)
         {
             float menuSpeed = MenuCtrl.GetIntance().GetMenuSpeedAttr(menuList);
             // Example: cook_time 60 and total speed 20 gives 60 / 1.2 = 50.
@@ -3441,15 +3441,15 @@ namespace Control
 
 
                 int state = (int)dataClerk["state"];//岗位类型
-                if (state == (int)ClerkType.CHEF)
+                if (state == (int)ClerkPostType.CHEF)
                 {
                     attr1.Add(this.clerkList.list[i]);
                 }
-                else if (state == (int)ClerkType.WAITER)
+                else if (state == (int)ClerkPostType.WAITER)
                 {
                     attr2.Add(this.clerkList.list[i]);
                 }
-                else if (state == (int)ClerkType.PURCHASE)
+                else if (state == (int)ClerkPostType.PURCHASE)
                 {
                     attr3.Add(this.clerkList.list[i]);
                 }
@@ -3461,7 +3461,7 @@ namespace Control
             // to 0 or less, the id stays 0.
             if (attr1.Count >= attr2.Count && attr1.Count >= attr3.Count)
             {
-                bestTeam = (int)ClerkType.CHEF;
+                bestTeam = (int)ClerkPostType.CHEF;
                 int best = 0;
                 int id = 0;
                 int tmp = 0;
@@ -3483,7 +3483,7 @@ namespace Control
             }
             else if (attr2.Count >= attr1.Count && attr2.Count >= attr3.Count)
             {
-                bestTeam = (int)ClerkType.WAITER;
+                bestTeam = (int)ClerkPostType.WAITER;
                 int best = 0;
                 int id = 0;
                 int tmp = 0;
@@ -3505,7 +3505,7 @@ namespace Control
             }
             else if (attr3.Count >= attr1.Count && attr3.Count >= attr2.Count)
             {
-                bestTeam = (int)ClerkType.PURCHASE;
+                bestTeam = (int)ClerkPostType.PURCHASE;
                 int best = 0;
                 int id = 0;
                 int tmp = 0;
@@ -3850,7 +3850,7 @@ namespace Control
 
             reward.bagList = null;
             reward.forwardObj += null;
-            reward.type = RewardType.RESEARCH;
+            reward.type = GameUI.RewardType.RESEARCH;
             UIMgr.PopupUI("UITipReward", reward);
         }
 

@@ -1,23 +1,13 @@
 using UnityEngine;
 using ProtoBuf;
-using GameBase.Config;
-using GameBase.Config.data;
 using GameBase.Type;
 using GameMgr;
-using GameMgr.dataMgr;
 using GameNetCenter.LocalDataType;
 using GameUI;
 using CircularScrollView;
-using GameBase.EventManager;
 using GameMap;
-using GameMap.CSprite;
-using GameBase.View;
-using GameBase.Sound;
 using GameNetCenter;
-using GameUI.PopDlg;
-using GameUI.View.ViewGame;
 using DG.Tweening;
-using GameUI.Model;
 
 
 namespace Control {
@@ -28,7 +18,8 @@ namespace Control {
         /// </summary>
         PICK,               //抽卡
         DUEL,               //决喉
-        TALENT              //才艺
+        TALENT,             //才艺
+        DINNER = PICK       // ContestCtrl's name for PICK (its high score is pickScore)
     }
 
     /// <summary>

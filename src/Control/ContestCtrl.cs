@@ -7,7 +7,6 @@ using GameMap;
 using GameMgr;
 using System;
 using GameNetCenter;
-using GameCFG;
 
 namespace Control
 {
@@ -342,7 +341,7 @@ namespace Control
         public void UpdateWealth()
         {
             //财富排名开启
-            if(!FuncCtrl.GetIntance().IsFuncOpen(GameBase.FuncType.WEALTH_RANK,false))
+            if(!FuncCtrl.GetIntance().IsFuncOpen(Control.FuncType.WEALTH_RANK,false))
             {
                 return;
             }

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
-using GameCFG;
 using GameMgr;
 using GameNetCenter;
 using LitJson;
 
 namespace Control
 {
-    public abstract class ControlBase<T> where T : new()
+    public abstract class ControlBase<T> : DataCtrl where T : new()
     {
 
         private static T _intance;

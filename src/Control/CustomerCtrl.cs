@@ -2,15 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using GameNetCenter;
 using GameMgr;
-using Common.Net;
 using GameMap;
 using GameUI;
 using LitJson;
 using GameBase;
 using GameNetCenter.LocalDataType;
-using GameBase.EnumType;
 using static GameBase.Common;
 using GameBase.Type;
+using MenuInfo = GameBase.Type.MenuInfo;
 
 namespace Control
 {
@@ -220,7 +219,7 @@ namespace Control
         /// is read from "data_customer_like_lv" at the current level. Example: like 1 costs 100 and
         /// like 2 costs 150, so adding 260 exp gives like 3 with 10 exp left over.
         /// </summary>
-        public void UpdateCustomerCis(int id, int exp, int customerIndex)
+        public void UpdateCustomerCis(int id, int exp, int customerIndex = -1)
         {
             for (int i = 0; i < customerList.list.Count; ++i)
             {

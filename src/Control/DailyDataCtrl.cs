@@ -1,10 +1,10 @@
 using GameBase;
 using GameBase.Type;
-using GameBase.xls;
 using GameNetCenter;
 using LitJson;
 using System.Collections.Generic;
 using GameUI;
+using LocalDataType = GameNetCenter.LocalDataType;
 
 namespace Control
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GameBase;
-using GameBase.xls;
 using GameNetCenter;
 using LitJson;
 using UnityEngine;

@@ -1,24 +1,14 @@
 using System;
 using UnityEngine;
 using ProtoBuf;
-using GameBase.Config;
-using GameBase.Config.data;
 using GameBase.Type;
 using GameMgr;
-using GameMgr.dataMgr;
 using GameNetCenter.LocalDataType;
 using GameUI;
 using CircularScrollView;
-using GameBase.EventManager;
 using GameMap;
-using GameMap.CSprite;
-using GameBase.View;
-using GameBase.Sound;
 using GameNetCenter;
-using GameUI.PopDlg;
-using GameUI.View.ViewGame;
 using DG.Tweening;
-using GameUI.Model;
 
 namespace Control {
     /// <summary>
@@ -51,6 +41,9 @@ namespace Control {
         RANDOM_TASK,    //每日任务
 
         REPEAT      = 50,       //重复
+        TASK_REPEATOPEN = REPEAT,   // FuncCtrl's name for REPEAT
+        CONTEST = WEALTH_RANK,      // FuncCtrl: its first open runs ContestCtrl.UpdateWealth
+        NONE = 0,                   // no feature: MainLayer refreshes the buttons only
         /// <summary>
         /// The click entries take 99 to 106, apart from the unlock range. FOOD_INFO_CLICK and
         /// FOOD_COOK_CLICK are different values even though they share a comment.

@@ -7,7 +7,6 @@ using GameNetCenter;
 using ProtoBuf;
 using GameBase;
 using GameMap;
-using ConfigModel;
 
 namespace Control
 {

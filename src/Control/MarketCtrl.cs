@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Base;
 using GameBase;
 using GameNetCenter;
 using LitJson;

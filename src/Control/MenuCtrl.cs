@@ -8,6 +8,7 @@ using GameMap;
 using GameBase;
 using GameUI;
 using GameNetCenter.LocalDataType;
+using MenuInfo = GameBase.Type.MenuInfo;
 
 namespace Control
 {

@@ -8,7 +8,6 @@ using GameBase.Type;
 using GameNetCenter;
 using GameNetCenter.LocalDataType;
 using GameMap;
-using GameControlCenter;
 
 namespace Control
 {

@@ -21,7 +21,7 @@ namespace Control
         public override void InitFuncRecordData()
         {
             taskData = Server.GetIntance().GetUserRecordData().taskList;
-            GameMgr.ControlBase<RecordDataCtrl>.GetIntance().OnMsgBack();
+            Control.ControlBase<RecordDataCtrl>.GetIntance().OnMsgBack();
             InitGuideData();
         }
 
@@ -40,7 +40,7 @@ namespace Control
         private void onGetTaskList(string data)
         {
             taskData = JsonMapper.ToObject<TaskListData>(data);
-            GameMgr.ControlBase<RecordDataCtrl>.GetIntance().OnMsgBack();
+            Control.ControlBase<RecordDataCtrl>.GetIntance().OnMsgBack();
             InitGuideData();
         }
 
@@ -84,7 +84,7 @@ namespace Control
         /// select picks the branch (1 = A, 2 = B, 3 = C) of the follow-up list; 0 means only the
         /// plain next_id list is used.
         /// </summary>
-        public void CompleteTask(int taskId,int select)
+        public void CompleteTask(int taskId,int select = 0)
         {
             // Removing inside foreach is fine only because the loop breaks right after.
             foreach (TaskInfo info in taskData.list)

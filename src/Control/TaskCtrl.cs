@@ -6,7 +6,6 @@ using GameBase;
 using GameMap;
 using System;
 using GameUI;
-using GameControlCenter;
 
 namespace Control
 {

@@ -8,6 +8,7 @@ using UnityEngine;
 using GameBase.Type;
 using LitJson;
 using GameMgr;
+using RewardType = GameBase.Type.RewardType;
 
 namespace Control
 {
@@ -1506,7 +1507,7 @@ namespace Control
         /// </summary>
         /// <param name="state"></param>
         /// <returns></returns>
-        public int GetTravelTimes(int state)
+        public int GetTravelTimes(int state = 0)
         {
             if (travelData == null)
             {
@@ -2041,7 +2042,7 @@ namespace Control
             int count = 0;
             foreach (var it in clerkList)
             {
-                ClerkInfo info = ClerkCtrl.GetIntance().GetClerkInfo(it);
+                ClerkData info = ClerkCtrl.GetIntance().GetClerkInfo(it);
                 if (info != null)
                 {
                     count++;

@@ -2,8 +2,6 @@ using GameBase.Type;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;
-using Common.ModelBase;
-using Config;
 namespace Control
 {
 	/*

@@ -1,24 +1,14 @@
 using System;
 using UnityEngine;
 using ProtoBuf;
-using GameBase.Config;
-using GameBase.Config.data;
 using GameBase.Type;
 using GameMgr;
-using GameMgr.dataMgr;
 using GameNetCenter.LocalDataType;
 using GameUI;
 using CircularScrollView;
-using GameBase.EventManager;
 using GameMap;
-using GameMap.CSprite;
-using GameBase.View;
-using GameBase.Sound;
 using GameNetCenter;
-using GameUI.PopDlg;
-using GameUI.View.ViewGame;
 using DG.Tweening;
-using GameUI.Model;
 
 namespace Control {
     /// <summary>

@@ -7,6 +7,7 @@ using GameUI;
 using GameUI.Comp;
 using UnityEngine;
 using UnityEngine.UI;
+using RewardType = GameBase.Type.RewardType;
 
 namespace GameBase {
     class Common {

@@ -193,5 +193,26 @@ namespace GameBase
 		public static int GOLD_DICE_ID = 500;
 		public static int CUSTOMER_WISHBOX_ID = 600;
 		public static int REFRESH_ITEM_ID = 700;
+
+		//配置表名
+		public static string GAME_DATA_ITEM = "data_item";
+		public static string GAME_DATA_REWARD = "data_reward";
+		public static string GAME_DATA_COLLECTION = "data_collection";
+		public static string GAME_DATA_CLERK = "data_clerk";
+		public static string GAME_DATA_CUSTOMER = "data_customer";
+		public static string GAME_DATA_MENU = "data_menu";
+		public static string GAME_DATA_MAP_RES_LV = "data_map_res_lv";
+
+		//界面名
+		public static string UI_CLERK_INFO = "UIClerkInfo";
+		public static string UI_CUSTOMER = "UICustomer";
+		public static string UI_INFORMATION = "UIFood";	//菜品信息
+		public static string UI_TIP_ITEM = "UITipItem";
+		public static string UI_TIP_TABLE = "UITipTable";
+
+		//图集前缀
+		public static string ITEM_ICON_PRE = "ItemIcon-";
+		public static string UI_MAIN = "UIMain";
+		public static string UI_PUBLIC = "UIPublic";
 	}
 }

@@ -13,6 +13,7 @@ namespace GameMap
         public bool play;
         public int rate = 5;
         public int loop;
+        public bool autoKill;
     	public List<Sprite>frameSprites;
         private int frame = 0;
         private int frameIndex = 0;
@@ -53,10 +54,11 @@ namespace GameMap
                 {
                     // With loop 2 the sprites play three times, because loopCount is only checked
                     // before being raised.
-                    if (loop > 0 && loopCount >= loop)
+                    if (sprCount == 0 || (loop > 0 && loopCount >= loop))
                     {
                         //播放结束
                         StopPlay();
+                        if (autoKill) Destroy(gameObject);
                         return;
                     }
                     loopCount++;
@@ -80,6 +82,11 @@ namespace GameMap
             play = true;
             this.loop = loop;
             loopCount = 0;
+        }
+
+        public void SetAutoKill(bool kill)
+        {
+            autoKill = kill;
         }
 
         public void StopPlay()

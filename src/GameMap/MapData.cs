@@ -1,9 +1,7 @@
-using GameMgr.dataMgr;
 using GameNetCenter.LocalDataType;
 using LitJson;
 using ProtoBuf;
 using UnityEngine;
-using static LuaFramework.LuaHelper;
 
 namespace GameMap
 {

@@ -6,7 +6,6 @@ using GameMgr;
 using LitJson;
 using UnityEngine;
 using ProtoBuf;
-using UserData;
 
 namespace GameMap
 {
@@ -122,7 +121,7 @@ namespace GameMap
 
         public bool OnClickMap(Vector3Int pos)
         {
-            TimeMgr timeMgr = GameMgr.TimeMgr.GetIntance();
+            TimeMgr timeMgr = GameMap.TimeMgr.GetIntance();
             // Taps are ignored while time is stopped or before the time manager exists.
             if (timeMgr == null || timeMgr.isStop == true)
             {
@@ -155,7 +154,7 @@ namespace GameMap
         }
         public bool OnClickMap(float x,float y)
         {
-            TimeMgr timeMgr = GameMgr.TimeMgr.GetIntance();
+            TimeMgr timeMgr = GameMap.TimeMgr.GetIntance();
             if (timeMgr == null || timeMgr.isStop == true)
             {
                 return false;
@@ -194,7 +193,7 @@ namespace GameMap
         public void ReloadMapItem()
         {
             // The game is paused before reloading; nothing in this method resumes it.
-            GameMgr.TimeMgr.GetIntance().pauseGame();
+            GameMap.TimeMgr.GetIntance().pauseGame();
             StartCoroutine(LoadMapItem());
         }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using GameSystem.Common;
 
 namespace GameMap
 {
@@ -105,7 +104,7 @@ namespace GameMap
 
 		public void ResetPos()
 		{
-			MapTile tileMap = MapMain.GetIntance ().GetTileMap ();
+			MapTileManager tileMap = MapMain.GetIntance ().GetTileMap ();
 			// The seat cell is made walkable again; Dispose does the same before destroying the
 			// object.
 			tileMap.SetGridWalk (cellPos, true);
@@ -279,7 +278,7 @@ namespace GameMap
 
 		public Vector3 GetWorldStandPos()
 		{
-			MapTile tileMap = MapMain.GetIntance ().GetTileMap ();
+			MapTileManager tileMap = MapMain.GetIntance ().GetTileMap ();
 			return tileMap.GetGridPos (this.standPos);
 		}
 
@@ -338,7 +337,7 @@ namespace GameMap
 
 		public void Dispose()
 		{
-			MapTile tileMap = MapMain.GetIntance ().GetTileMap ();
+			MapTileManager tileMap = MapMain.GetIntance ().GetTileMap ();
 			tileMap.SetGridWalk (this.cellPos, true);
 
 			Destroy (this.gameObject);

@@ -894,7 +894,7 @@ namespace GameMap
                 buffMgr = new RoleBuff();
             }
             ClearBuff();
-            buffMgr.SetTypeInfo(GameEvent.MapBuff.RoleBuffType.CUSTOEMR, tableId);
+            buffMgr.SetTypeInfo((int)RoleType.CUSTOMER, tableId);
             var tableData = GameMgr.GameDataConfig.getConfigData("data_map_res_lv", resId);
         }
 

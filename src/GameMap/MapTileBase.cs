@@ -1,4 +1,3 @@
-using GameUI.Hud;
 using System.Collections.Generic;
 using UnityEngine;
 

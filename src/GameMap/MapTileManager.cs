@@ -4,7 +4,6 @@ using LitJson;
 using Control;
 using UnityEngine;
 using UnityEngine.Tilemaps;
-using TypeEnum;
 using GameMgr;
 using GameBase;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Control;
 using UnityEngine.Tilemaps;
-using TypeEnum;
 using GameMgr;
 
 namespace GameMap

@@ -424,7 +424,7 @@ namespace GameMap
             go.transform.localEulerAngles = new Vector3(0, 0, 0);
             go.transform.localPosition = new Vector3(0, 0, 0);
             go.name = "cookFoodAni";
-            FrameAni ni = go.GetComponent<FrameAni>();
+            FrameSpriteAni ni = go.GetComponent<FrameSpriteAni>();
             ni.SetAutoKill(true);
             ni.StartPlay(1);
         }

@@ -401,7 +401,7 @@ public class RoleBase
 
 
     //冒出菜单
-    public virtual void SayFood(List<MenuInfo> list){
+    public virtual void SayFood(List<GameBase.Type.MenuInfo> list){
         if(mRoleNode!=null)
         {
             mRoleNode.SayFood(list);
@@ -753,7 +753,7 @@ public class RoleBase
 
 
 
-    public void PlayAni(RoleAniState sta,int loop)
+    public void PlayAni(RoleAniState sta,int loop = 0)
     {   
         if(sta==RoleAniState.NONE)
         {

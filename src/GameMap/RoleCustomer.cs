@@ -2401,7 +2401,7 @@ namespace GameMap{
 					else if (cType == 3)
 					{
 						GameNetCenter.LocalDataType.ClerkData curClerk = Control.ClerkCtrl.GetIntance().GetStaClerkInfo((int) subCond[1]);
-						if (curClerk == null || curClerk.sta != GameNetCenter.LocalData.ClerkStatus.WORK)
+						if (curClerk == null || curClerk.sta != GameBase.Type.ClerkWorkStatus.ON_WORK)
 						{
 							return;
 						}

@@ -112,16 +112,16 @@ namespace GameMap
             {
                 // Only MOVE and ACTION build real actions; any other type returns a bare BTAction
                 // with no decorator applied.
-                Control.RoleActionType act_type = (Control.RoleActionType)(int)actData["act_type"];
+                GameMap.RoleActionType act_type = (GameMap.RoleActionType)(int)actData["act_type"];
                 //策划同学配置的动作    表现形式类型 
                 //动作类型
-                if (Control.RoleActionType.MOVE == act_type)
+                if (GameMap.RoleActionType.MOVE == act_type)
                 {
                     action = new BTAction_Walk(actData);
                     action.blackboard = treeBuilder.behaviorTree.blackboard;
                     action.rootRole = this;
                 }
-                else if (Control.RoleActionType.ACTION == act_type)
+                else if (GameMap.RoleActionType.ACTION == act_type)
                 {
                     action = new BTAction_THING(actData);
                     action.blackboard = treeBuilder.behaviorTree.blackboard;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameBase.Sound;
 
 namespace GameMgr
 {

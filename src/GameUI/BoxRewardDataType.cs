@@ -1,15 +1,9 @@
-using GameBase.Config;
-using GameBase.Config.data;
-using GameBase.EventManager;
 using GameBase.Type;
-using GameBase.View;
-using GameBase.View.PopDlg;
 using GameMap;
 using GameMap.CBehavior;
 using GameMgr;
 using GameNetCenter;
 using GameUI;
-using GameUI.Model;
 using LitJson;
 using UnityEngine;
 
@@ -22,6 +16,7 @@ namespace GameUI
         /// </summary>
         NONE=0,
         GOLD_MARKET_REWARD, //黄金摊贩奖励面板
+        COMMON = NONE,      // view only: the button just closes the dialog
 
     }
 }

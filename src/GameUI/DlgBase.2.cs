@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using LitJson;
-using DG.Tweening.Core.Enums;
 
 namespace GameUI
 {

@@ -3,8 +3,6 @@ using LitJson;
 using DG.Tweening;
 using UnityEngine.UI;
 using GameBase.Type;
-using EventCenter = GameBase.EventCenter;
-using EventType = GameBase.Type.EventType;
 
 /// <summary>
 /// 对话框基类，任何对话框都要继承此类

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 using System.Collections.Generic;
-using EventCenter = GameBase.EventCenter;
-using EventType = GameBase.Type.EventType;
 using GameBase.Type;
 
 

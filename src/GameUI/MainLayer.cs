@@ -680,7 +680,7 @@ namespace GameUI
             proWishId = wishId;
             // This repeats every second and drives UpdateWishPro until RemoveWishProTimer deletes
             // it.
-            wishTimeId = PETimer.GetIntance().AddTimeTask(UpdateWishPro, 1, PETimeUnit.Second);
+            wishTimeId = PETimer.GetIntance().AddTimeTask(UpdateWishPro, 1, PETimeUnit.Second, 0);
             txtWishPro.gameObject.SetActive(true);
             wishPro.gameObject.SetActive(true);
             wishPro.interactable = false;

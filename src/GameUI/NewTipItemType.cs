@@ -1,7 +1,4 @@
-using GameBase.Config;
-using GameBase.EventManager;
 using GameBase.Type;
-using GameBase.View.PopDlg;
 using GameMgr;
 using UnityEngine;
 
@@ -9,8 +6,6 @@ using GameMap;
 using GameNetCenter;
 using GameUI;
 using CircularScrollView;
-using GameBase.Config.data;
-using GameUI.Model;
 
 namespace GameUI
 {

@@ -1,11 +1,7 @@
-using GameBase.Config;
-using GameBase.EventManager;
 using GameBase.Type;
-using GameBase.View.PopDlg;
 using GameMap;
 using GameMgr;
 using GameUI;
-using GameUI.Model;
 using UnityEngine;
 
 namespace GameUI

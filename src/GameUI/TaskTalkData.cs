@@ -5,8 +5,8 @@ using GameMap;
 using GameNetCenter;
 using UnityEngine;
 using UnityEngine.UI;
-using static GameMgr;
-using static GameNetCenter.LocalDataType;
+using GameMgr;
+using GameNetCenter.LocalDataType;
 
 namespace GameUI
 {

@@ -27,18 +27,18 @@ namespace GameUI
             _intance = this;
             talk_list = new List<int>();
 
-            EventCenter<int>.On(EventType.TASK_UPDATE, OnTaskUpdate);
-            EventCenter<int>.On(EventType.TASK_NEW, OnTaskNew);
-            EventCenter<int>.On(EventType.TASK_COMPLETE, OnTaskComplete);
+            EventCenter.On<int>(EventType.TASK_UPDATE, OnTaskUpdate);
+            EventCenter.On<int>(EventType.TASK_NEW, OnTaskNew);
+            EventCenter.On<int>(EventType.TASK_COMPLETE, OnTaskComplete);
 
             EventCenter.On(EventType.TASK_TALK_END, OnTalkEnd);
         }
 
         private void OnDestroy()
         {
-            EventCenter<int>.Off(EventType.TASK_UPDATE, OnTaskUpdate);
-            EventCenter<int>.Off(EventType.TASK_NEW, OnTaskNew);
-            EventCenter<int>.Off(EventType.TASK_COMPLETE, OnTaskComplete);
+            EventCenter.Off<int>(EventType.TASK_UPDATE, OnTaskUpdate);
+            EventCenter.Off<int>(EventType.TASK_NEW, OnTaskNew);
+            EventCenter.Off<int>(EventType.TASK_COMPLETE, OnTaskComplete);
             EventCenter.Off(EventType.TASK_TALK_END, OnTalkEnd);
         }
 

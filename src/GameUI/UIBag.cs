@@ -100,11 +100,11 @@ namespace GameUI
             }
             else if ((int)data["base_type"] == (int)GameBase.Type.ItemType.OTHER && (int)data["sub_type"] == 1)
             {
-                lstData.Add((int)GameBase.Type.ItemType.OTHER_CHIP);
+                lstData.Add((int)GameBase.Type.BuyShopType.USE_BOOK);
             }
             else
             {
-                lstData.Add((int)GameBase.Type.ItemType.NONE);
+                lstData.Add((int)GameBase.Type.BuyShopType.NORMAL);
             }
             lstData.Add(ids[0]);
             lstData.Add(ids[1]);

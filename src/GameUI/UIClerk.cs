@@ -924,7 +924,7 @@ namespace GameUI
             {
                 return;
             }
-            JsonData data = GameDataConfig.GetIntance().getBehaviorConfigData("data_global", "clerk_features_refresh");
+            var data = GameDataConfig.GetIntance().getBehaviorConfigData("data_global", "clerk_features_refresh");
             JsonData itemData = data["value_list"];
             for (int i = 0; i < itemData.Count; i++)
             {
@@ -979,7 +979,7 @@ namespace GameUI
             {
                 fitItemList.Clear();
             }            
-            JsonData data = GameDataConfig.GetIntance().getBehaviorConfigData("data_global", "clerk_features_refresh");
+            var data = GameDataConfig.GetIntance().getBehaviorConfigData("data_global", "clerk_features_refresh");
             JsonData itemData = data["value_list"];
             
             for (int i = 0; i < count; i++)

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using GameNetCenter;
-using GameNetCenter.Message;
 using Control;
 using GameMgr;
 using GameMap;

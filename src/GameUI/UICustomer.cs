@@ -122,7 +122,7 @@ namespace GameUI
                     {
                         return ;
                     }
-                    foreach (MenuInfo info in data.foodList)
+                    foreach (GameBase.Type.MenuInfo info in data.foodList)
                     {
                         menuIdList.Add(info.id);
                         menuCountList.Add(info.count);
@@ -155,7 +155,7 @@ namespace GameUI
 
         private void SetShowInfo()
         {
-            if (customerData.showType != DlgShowType.SHOP)
+            if (this.customerData.showType != DlgShowType.SHOP)
             {
                 SetExpInfo();
                 SetWishInfo();

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using Control;
 using GameNetCenter.LocalDataType;
 using LitJson;
-using EventDispatcher;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using GameBase;
+using GameMap;
 
 namespace GameUI
 {

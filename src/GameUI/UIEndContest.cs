@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Control;
 using GameNetCenter.LocalDataType;
 using LitJson;
-using EventDispatcher;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 
-using Hotfix;
 
 using DG.Tweening;
 using Control;

@@ -114,12 +114,12 @@ namespace GameUI {
 
 		}
 
-		public static void OpenUI(string name ,object argv)
+		public static void OpenUI(string name ,object argv = null)
 		{
 			_intance._openDlg (name, false, argv);
 		}
 
-		public static void PopupUI(string name ,object argv)
+		public static void PopupUI(string name ,object argv = null)
 		{
 			_intance._openDlg (name, true, argv);
 		}

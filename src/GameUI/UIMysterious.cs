@@ -92,7 +92,7 @@ namespace GameUI
 			Dictionary<string, JsonData> marketData = GameMgr.GameDataConfig.getConfigData("data_market", itemArr[0]);
 			Dictionary<string, JsonData> itemData = GameMgr.GameDataConfig.getConfigData("data_reward", (int)marketData["reward_list"]); 
 			List<int> dataList = new List<int>();
-			dataList.Add((int)GameBase.Type.ItemShowType.MYSTERIOUS);
+			dataList.Add((int)GameBase.Type.BuyShopType.MYSTERIOUS);
 			dataList.Add(itemArr[0]);
 			dataList.Add(leftCount);
 			UIMgr.PopupUI("UITipItem", dataList);

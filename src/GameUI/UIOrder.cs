@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using LitJson;
 using GameMgr;
 using Control;
-using GameProto;
 using GameNetCenter;
 using CircularScrollView;
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 namespace GameUI
 {
-    using GameDataConfig;
     using GameMap;
     using GameNetCenter;
     using GameNetCenter.LocalDataType;

@@ -9,6 +9,7 @@ using GameBase;
 using GameNetCenter;
 using GameMap;
 using DG.Tweening;
+using LocalDataType = GameNetCenter.LocalDataType;
 
 namespace GameUI
 {

@@ -28,7 +28,7 @@ namespace GameUI
 			base.Awake ();
 			// This is subscribed in Awake, before Start sends any request, so the reply cannot
 			// arrive before the listener exists.
-			NetEventCenter.On (MSG_PROTO.SERVER_SAVE,onSaveOk);
+			NetEventCenter.On<string> (MSG_PROTO.SERVER_SAVE,onSaveOk);
 		}
 
 		protected override void Start ()
@@ -76,7 +76,7 @@ namespace GameUI
 
 		protected override void OnDestroy ()
 		{
-			NetEventCenter.Off (MSG_PROTO.SERVER_SAVE,onSaveOk);
+			NetEventCenter.Off<string> (MSG_PROTO.SERVER_SAVE,onSaveOk);
 			base.OnDestroy ();
 			// Wealth is refreshed whenever the dialog goes away, whether or not the save
 			// succeeded.
@@ -91,7 +91,7 @@ namespace GameUI
 		void SaveEnd()
 		{
 			OnBtnClose ();
-			LocalDataType.BaseUserInfo baseData = ControlBase<PlayerCtrl>.GetIntance ().GetBaseInfo ();
+			GameNetCenter.LocalDataType.BaseUserInfo baseData = ControlBase<PlayerCtrl>.GetIntance ().GetBaseInfo ();
 			GameTimeData timeD = TimeMgr.GetIntance ().GetGameTime ();
 			// Months since the start: year 2, month 3 gives (2-1)*12+3 = 15.
 			string timeMon = ((timeD.year-1)*12+timeD.mon).ToString ();

@@ -9,6 +9,7 @@ using GameNetCenter;
 using Control;
 using GameBase;
 using GameMap;
+using LocalDataType = GameNetCenter.LocalDataType;
 
 namespace GameUI
 {

@@ -56,7 +56,7 @@ namespace GameUI
             btnPre.onClick.AddListener(OnBtnPre);
             btnClear.onClick.AddListener(OnBtnClear);
 
-            NetEventCenter.Once(MSG_PROTO.SERVER_CLEAR_RECORD_LIST, OnGetList);
+            NetEventCenter.Once<string>(MSG_PROTO.SERVER_CLEAR_RECORD_LIST, OnGetList);
         }
 
         protected override void Start()

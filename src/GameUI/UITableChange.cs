@@ -6,8 +6,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static GameBase.Type;
-using static GameNetCenter.LocalDataType;
+using GameBase.Type;
+using GameNetCenter.LocalDataType;
 
 namespace GameUI
 {

@@ -4,7 +4,7 @@ using GameNetCenter;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static GameNetCenter.LocalDataType;
+using GameNetCenter.LocalDataType;
 
 namespace GameUI
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EventLib;
 using GameMgr;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,7 +16,7 @@ namespace GameUI
             base.Awake();
             // Any sender of CLOSE_TIP_EFFECT closes this dialog; the handler is removed again in
             // OnDestroy.
-            EventCenter.On(EventLib.EventType.CLOSE_TIP_EFFECT, OnBtnClose);
+            EventCenter.On(EventType.CLOSE_TIP_EFFECT, OnBtnClose);
         }
 
         protected override void Start()
@@ -39,7 +38,7 @@ namespace GameUI
         {
             base.OnDestroy();
             // Unsubscribe so a destroyed dialog is not called by later CLOSE_TIP_EFFECT events.
-            EventCenter.Off(EventLib.EventType.CLOSE_TIP_EFFECT, OnBtnClose);
+            EventCenter.Off(EventType.CLOSE_TIP_EFFECT, OnBtnClose);
         }
 
         /// <summary>

@@ -203,14 +203,14 @@ namespace GameUI
         {
             if (curCount == 0)
             {
-                EventCenter.Send<string>(EventLib.EventType.UI_TIP, "数量不能为空");
+                EventCenter.Send<string>(EventType.UI_TIP, "数量不能为空");
                 return;
             }
             int txtCost = curCount * buyPrice;
             //铜钱不足
             if (Control.ControlBase<Control.TravelCtrl>.GetIntance().GetTravelCion() < txtCost)
             {
-                EventCenter.Send<string>(EventLib.EventType.UI_TIP, "铜钱不足");
+                EventCenter.Send<string>(EventType.UI_TIP, "铜钱不足");
                 return;
             }
             // The dialog closes only when BuyGoods reports success, so a failed purchase leaves it
@@ -227,7 +227,7 @@ namespace GameUI
         {
             if (curCount == 0)
             {
-                EventCenter.Send<string>(EventLib.EventType.UI_TIP, "数量不能为空");
+                EventCenter.Send<string>(EventType.UI_TIP, "数量不能为空");
                 return;
             }
             Control.ControlBase<Control.TravelCtrl>.GetIntance().SellGoods(goodData.shopId,curCount);

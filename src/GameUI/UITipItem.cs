@@ -254,12 +254,12 @@ namespace GameUI
             // out rather than zero quantity.
             if (maxCount <= 0)
             {
-                EventCenter.Send<string>(EventLib.EventType.UI_TIP, "已售完");
+                EventCenter.Send<string>(EventType.UI_TIP, "已售完");
                 return;
             }
             if (curCount <= 0)
             {
-                EventCenter.Send<string>(EventLib.EventType.UI_TIP, "数量为0");
+                EventCenter.Send<string>(EventType.UI_TIP, "数量为0");
                 return;
             }
             // Every failing branch below returns early and leaves the dialog open; the others fall

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using LitJson;
 
 using Control;
+using GameBase;
 
 
 namespace GameUI

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using GameBase;
 using GameMgr;
-using GameNetCenter.DAL.Face;
 using GameNetCenter.LocalDataType;
 using LitJson;
 using UnityEngine;

@@ -183,7 +183,7 @@ namespace GameUI
 
         void OnBtnBag()
         {
-            UIMgr.PopupUI("UITravelBag");
+            UIMgr.PopupUI("UITravelBag", TravelType.TRAVEL_BAG);
         }
 
         public override void OnBtnSide()

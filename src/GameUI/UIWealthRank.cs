@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using GameBase;
-using Config;
 using Control;
 using GameMgr;
 using LitJson;

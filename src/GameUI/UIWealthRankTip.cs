@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameBase;
 using GameMgr;
-using Config;
 using Control;
 using LitJson;
 using DG.Tweening;

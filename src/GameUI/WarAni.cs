@@ -4,9 +4,6 @@ using System;
 using LitJson;
 using GameBase.Type;
 using GameUI;
-using EventCenter = GameBase.EventCenter;
-using EventType = GameBase.Type.EventType;
-using DG.Tweening.Plugins.Core.PathCore;
 using DG.Tweening;
 
 

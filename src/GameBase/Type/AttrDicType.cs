@@ -60,7 +60,8 @@ namespace GameBase.Type
         WORK,
         TIME,
         LOOP,
-        MEET
+        MEET,
+        INIT = LOAD     // RoleBuff's name for LOAD
     };
 
     // Buff目标类型

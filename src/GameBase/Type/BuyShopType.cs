@@ -18,5 +18,6 @@ namespace GameBase.Type
         GOLD_MARKET = 4,        //黄金小贩
         USE_BOX = 5 ,       //使用道具礼包
         USE_BOOK = 6,    //使用手册
+        PATH = NORMAL,   // UITipTable's name for NORMAL: view only, shows where it comes from
     };
 }

@@ -15,6 +15,7 @@ namespace GameBase.Type
         /// <summary>
         /// OTHER sits at 100, apart from the kinds 1 to 5.
         /// </summary>
-        OTHER = 100
+        OTHER = 100,
+        CUR = MONEY     // BagCtrl's name for the currency kind
     };
 }

@@ -1,4 +1,3 @@
-using GameBase.Config.data;
 using System;
 using UnityEngine;
 

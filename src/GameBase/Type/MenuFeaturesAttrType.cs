@@ -13,5 +13,6 @@ namespace GameBase.Type
         OTHER_TIP = 4,          //顾客其他说法
         SPEED = 5,              //做餐速度
         EVAL_VALUE = 6,         //菜品口碑值
+        NULL = NONE,            // MenuCtrl's name for no attribute
     }
 }

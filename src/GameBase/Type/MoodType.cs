@@ -13,6 +13,7 @@ namespace GameBase.Type
         /// </summary>
         ANGRY = 1,   //愤怒
         NORMAL = 2,      //正常
-        HAPPY = 3       //高兴
+        HAPPY = 3,      //高兴
+        GENERAL = NORMAL    // RoleCustomer's name for NORMAL
     };
 }

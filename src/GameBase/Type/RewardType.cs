@@ -1,5 +1,3 @@
-using GameBase.Config;
-using GameBase.Config.data;
 using GameBase.Type;
 using System;
 using UnityEngine;
@@ -11,6 +9,7 @@ namespace GameBase.Type
     /// </summary>
     public enum RewardType
     {
+        NONE = 0,       // no reward yet (ContestCtrl's loop start value)
         /// <summary>
         /// This has the same name as GameUI.RewardType. Code that imports both namespaces must
         /// qualify the type.
@@ -27,5 +26,8 @@ namespace GameBase.Type
         COLLECT=10, //游戏物品
         BUFF=11,     //Buff
         TASK = 12,
+        MONEY = RANDOM_MONEY,    // TravelCtrl's name for the random money reward
+        RANDITEM = RANDOM_MONEY, // BagCtrl's name for the random money reward
+        SHAIZI = STEP,           // BagCtrl's name for the step (dice) reward
     };
 }

@@ -8,6 +8,7 @@ namespace GameBase.Type
         /// </summary>
         TABLE=1,
         BOX =2,
-        ROOM = 3
+        ROOM = 3,
+        SPECIAL = 4     //特殊摊位，按摊位计数
     }
 }

@@ -1,4 +1,3 @@
-using GameNetCenter.WebReq.Data;
 using ProtoBuf;
 using System.Collections.Generic;
 
@@ -744,6 +743,7 @@ namespace GameNetCenter.LocalDataType
     /// <summary>
     /// 锁定排序数据
     /// </summary>
+    [ProtoContract]
     public class LockTypePosInfo
     {
         [ProtoMember(1)] public int id;      //id

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using GameBase;
-using GameEvent;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Control;
-using Utils;
 
 namespace GameUI.Comp
 {

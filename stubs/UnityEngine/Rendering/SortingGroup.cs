@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Rendering.SortingGroup: the sorting values are kept, nothing is drawn.
+namespace UnityEngine.Rendering
+{
+    public sealed class SortingGroup : Behaviour
+    {
+        [SerializeField] int m_SortingOrder;
+        [SerializeField] string m_SortingLayerName = "Default";
+
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value ?? "Default"; }
+    }
+}
