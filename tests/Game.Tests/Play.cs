@@ -23,6 +23,39 @@ namespace Game.Tests
             Wait(seconds);
         }
 
+        /// <summary>
+        /// A new game from the first call behind the start button's health check
+        /// (StartView.OnBtnStart), then the load until the clock can run.
+        /// </summary>
+        public static void NewGame(string persistent)
+        {
+            Start(persistent);
+            var view = Find("2dCanvas/StartView").GetComponent<GameUI.StartView>();
+            EventCenter.Once(EventType.RECORD_SELECT, (EventCallBack<string>)Delegate.CreateDelegate(typeof(EventCallBack<string>), view, "OnRecordSelect"));
+            Control.RecordDataCtrl.GetIntance().CreateNewEmptyRecord();
+            Load();
+        }
+
+        /// <summary>UILoad fills its bar on the wall clock: lets real time pass while frames run.</summary>
+        public static void Load()
+        {
+            for (int i = 0; i < 30 && Find("2dCanvas/UILayer/UILoad(Clone)") == null; i++)
+                Wait(0.1f);
+            for (int i = 0; i < 100 && Find("2dCanvas/UILayer/UILoad(Clone)") != null; i++)
+                Real(0.1f);
+            Real(0.3f);
+        }
+
+        /// <summary>Frames with real time passing, for what runs on the wall clock (GTimer, UILoad).</summary>
+        public static void Real(float seconds)
+        {
+            for (int i = 0; i < seconds * 20; i++)
+            {
+                Wait(0.05f);
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
         public static void Wait(float seconds) => EngineHost.RunFor(seconds);
 
         public static GameObject Find(string path) => EngineHost.FindByPath(path);
