@@ -370,7 +370,8 @@ namespace GameMap
         }
 
         /// <summary>
-        /// 23点关门: every customer still inside is sent out and the clerks drop their jobs.
+        /// 23点关门: every customer still inside is sent out; orders not yet served are dropped,
+        /// while those who have eaten still pay on their way out.
         /// </summary>
         public void ForceClearShop()
         {
@@ -378,28 +379,18 @@ namespace GameMap
             {
                 role.forceOut = true;
             }
-            foreach (RoleClerk role in clerkList)
-            {
-                role.forceOut = true;
-            }
-            abortList.Clear();
             waitOrderList.Clear();
             cookList.Clear();
             sendList.Clear();
-            payList.Clear();
             DailyInventCheck();
         }
 
         /// <summary>
-        /// 4点新的一天: an unsettled day is settled first, then the map is cleared of customers and
-        /// today's orders and arrivals start afresh.
+        /// 4点新的一天: the map is cleared of customers, an unsettled day is settled, and today's
+        /// orders and arrivals start afresh.
         /// </summary>
         public void ResetDayCustomer()
         {
-            if (!settlement)
-            {
-                Settlement();
-            }
             MapMain map = MapMain.GetIntance();
             if (map != null)
             {
@@ -418,10 +409,15 @@ namespace GameMap
             {
                 table.ClearSeat();
             }
-            menuList.Clear();
+            // A clerk still carrying an order reads it until its job ends.
+            menuList.RemoveAll((CustomerMenuData menu) => !IsMenuHeld(menu.foodIndex));
             sceneCustomerList.Clear();
             todayCustomerCount = 0;
             todayFoodCount = 0;
+            if (!settlement)
+            {
+                Settlement();
+            }
             BuildDaySchedule();
         }
 
@@ -510,6 +506,7 @@ namespace GameMap
             DailyDataCtrl.GetIntance().SettlementToday(costBuff, incomeBuff);
 
             EventCenter.Send<bool>(EventType.OPT_CHANGE, true);
+            CloseDoorCheck();
             List<int> data = new List<int>();
             if (time != null)
             {
@@ -517,7 +514,6 @@ namespace GameMap
                 data.Add(time.mon);
             }
             GameUI.UIMgr.PopupUI("UIDailyData", data);
-            CloseDoorCheck();
         }
         #endregion
 
@@ -862,6 +858,10 @@ namespace GameMap
             {
                 return null;
             }
+            // Roles come from a pool: a reused one may still carry its last job.
+            role.nextFrameToEmpty = false;
+            role.buffEffect = 0;
+            role.UpdateStatus(ClerkStatus.EMPTY);
             clerkList.Add(role);
             role.InitTeamBuff();
             return role;
@@ -894,6 +894,18 @@ namespace GameMap
                 }
             }
             return null;
+        }
+
+        private bool IsMenuHeld(int foodIndex)
+        {
+            foreach (RoleClerk role in clerkList)
+            {
+                if (role.foodIndex == foodIndex && !role.canRemove)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private bool IsFreeClerk(RoleClerk role)
@@ -1448,11 +1460,6 @@ namespace GameMap
                 return 0;
             }
             menu.flower = flower;
-            int coin = menu.menuIncome + menu.seat_income;
-            PlayerCtrl.GetIntance().AddMoney(coin, false);
-            DailyDataCtrl.GetIntance().CompleteMenu(menu, cis);
-            CustomerCtrl.GetIntance().CustomerOrderBuy(menu.customerId, coin);
-
             RoleCustomer role = GetCustomer(menu.customerIndex);
             List<RoleCustomer> friends;
             if (role != null && friendDic.TryGetValue(role, out friends))
@@ -1461,10 +1468,16 @@ namespace GameMap
                 {
                     if (!friend.canRemove)
                     {
+                        // The companion shared the meal; its like is read from that menu.
+                        friend.AddMenu(menu.foodIndex);
                         friend.UpdateCustomerCisFriend(menu);
                     }
                 }
             }
+            int coin = menu.menuIncome + menu.seat_income;
+            PlayerCtrl.GetIntance().AddMoney(coin, false);
+            DailyDataCtrl.GetIntance().CompleteMenu(menu, cis);
+            CustomerCtrl.GetIntance().CustomerOrderBuy(menu.customerId, coin);
             payCount++;
             TaskCtrl.GetIntance().OrderBuyCountTaskUpdate(payCount);
             return coin;

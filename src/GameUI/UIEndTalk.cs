@@ -172,7 +172,7 @@ namespace GameUI
         /// <returns></returns>
         string GetTalkString(int talkId)
         {
-            var talkList = UIWishTalk.GetTalkList(talkId);
+            var talkList = GetTalkList(talkId);
             // Only the lowest-step entry of the talk group is used here.
             int id = talkList[0][0];
             return (string)GameMgr.GameDataConfig.getConfigData("data_talk", id)["talk"];

@@ -101,7 +101,7 @@ namespace GameUI
 			btnJump.onClick.AddListener(Jump);
 
 			var txtChat = FindComp<Text>(nodeStart, "nodeTip", "txtChat");
-			List<int[]> talkIds = UIWishTalk.GetTalkList((int) data["talk_start"]);
+			List<int[]> talkIds = UIEndTalk.GetTalkList((int) data["talk_start"]);
 			// Only the first entry of the first talk group is used as the opening line.
 			int talkId = talkIds[0][0];
 			var chatData = GameDataConfig.getConfigData("data_talk", talkId);
