@@ -36,6 +36,44 @@ namespace Game.Tests
             Load();
         }
 
+        /// <summary>
+        /// A new game through the intro as a player takes it: the talk clicked through, the inn named
+        /// with the name UIRename offers, and the dialogs left open closed, so the clock runs.
+        /// </summary>
+        public static void Intro(string persistent)
+        {
+            NewGame(persistent);
+            const string talk = "2dCanvas/UILayer/UIStartTalk(Clone)";
+            for (int i = 0; i < 100 && Find(talk) != null; i++)
+            {
+                if (Shown(talk + "/btnShow/btnMsg"))
+                    Click(talk + "/btnShow/btnMsg");
+                else if (Shown(talk + "/btnShow"))
+                    Click(talk + "/btnShow");
+                Real(0.2f);
+            }
+            Click("2dCanvas/UILayer/UIRename(Clone)/btnSure");
+            Real(0.5f);
+            CloseDialogs();
+        }
+
+        /// <summary>Closes every open dialog by its close (or OK) button, top first.</summary>
+        public static void CloseDialogs()
+        {
+            Transform layer = Find("2dCanvas/UILayer").transform;
+            for (int i = 0; i < 20 && layer.childCount > 0; i++)
+            {
+                string dlg = "2dCanvas/UILayer/" + layer.GetChild(layer.childCount - 1).name + "/";
+                foreach (string button in new[] { "UIBg/btnClose", "btnClose", "btnSure" })
+                    if (Shown(dlg + button))
+                    {
+                        Click(dlg + button);
+                        break;
+                    }
+                Real(0.1f);
+            }
+        }
+
         /// <summary>UILoad fills its bar on the wall clock: lets real time pass while frames run.</summary>
         public static void Load()
         {
