@@ -48,8 +48,8 @@ namespace GameUI
         int clickIndex;
 
         /// <summary>
-        /// This list is static and shared by all instances. It stays null until LoadWords has run,
-        /// and NameCheck accepts every name until then.
+        /// This list is static and shared by all instances. It is loaded by LoadWords, or by the
+        /// first NameCheck when this dialog was never opened (UIRename on a new game).
         /// </summary>
         static string[] SentiWords = null;
         protected override void Awake()
@@ -309,7 +309,8 @@ namespace GameUI
 
         public static bool NameCheck(string t)
         {
-            if (SentiWords == null) return true;
+            if (SentiWords == null)
+                SentiWords = UnityEngine.Resources.Load<TextAsset>(System.IO.Path.Combine("config", "SentWords")).text.Split('、');
             foreach (var item in SentiWords)
             {
                 // Empty entries, for example from a trailing separator, are skipped; otherwise

@@ -38,11 +38,31 @@ namespace Game.Tests
 
         /// <summary>
         /// A new game through the intro as a player takes it: the talk clicked through, the inn named
-        /// with the name UIRename offers, and the dialogs left open closed, so the clock runs.
+        /// with the name UIRename offers, the first dish set as signature dish (as the guide asks),
+        /// its talk tapped through and the dialogs left open closed, so the clock runs.
         /// </summary>
         public static void Intro(string persistent)
         {
             NewGame(persistent);
+            StartTalk();
+            Click("2dCanvas/UILayer/UIRename(Clone)/btnSure");
+            Real(0.5f);
+            // The guide opens UIFoodMgr, which keeps itself open until a signature dish is set:
+            // a click on a dish puts it in the first free slot.
+            const string dish = "2dCanvas/UILayer/UIFoodMgr(Clone)/listFood/m_Content/cell1";
+            if (Shown(dish))
+                Click(dish);
+            Real(0.3f);
+            // That is a step of the guide: its talk (UITaskTalk) is tapped through.
+            const string guide = "2dCanvas/UILayer/UITaskTalk(Clone)/btnShow";
+            for (int i = 0; i < 100 && Shown(guide); i++)
+                Click(guide);
+            CloseDialogs();
+        }
+
+        /// <summary>Clicks the intro talk (UIStartTalk, tasks 101 to 103) through, up to UIRename.</summary>
+        public static void StartTalk()
+        {
             const string talk = "2dCanvas/UILayer/UIStartTalk(Clone)";
             for (int i = 0; i < 100 && Find(talk) != null; i++)
             {
@@ -52,9 +72,6 @@ namespace Game.Tests
                     Click(talk + "/btnShow");
                 Real(0.2f);
             }
-            Click("2dCanvas/UILayer/UIRename(Clone)/btnSure");
-            Real(0.5f);
-            CloseDialogs();
         }
 
         /// <summary>Closes every open dialog by its close (or OK) button, top first.</summary>
@@ -110,6 +127,16 @@ namespace Game.Tests
             if (go == null || !go.activeInHierarchy)
                 throw new InvalidOperationException("no active object " + path);
             HostInput.Click(go);
+            Wait(0.2f);
+        }
+
+        /// <summary>Types into the InputField at path, as the host's `type` does.</summary>
+        public static void Type(string path, string text)
+        {
+            GameObject go = Find(path);
+            if (go == null || !go.activeInHierarchy)
+                throw new InvalidOperationException("no active object " + path);
+            HostInput.Type(go, text);
             Wait(0.2f);
         }
 
