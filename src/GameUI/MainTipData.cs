@@ -9,7 +9,7 @@ namespace GameUI{
 /// Holds the list of tip entries to be shown.
 /// </summary>
 public class MainTipData{
-    public List<MainTipType> dataList;
+    public List<MainTipType> dataList = new List<MainTipType>();
 
 }
 }

@@ -52,9 +52,8 @@ namespace GameUI
 				inputText.text = "";
 				return;
 			}
-			// This removes a trailing "客栈" so it is not doubled. Substring throws on a
-			// one-character name, because the start index would be -1.
-			if (str.Substring (str.Length - 2).Equals ("客栈"))
+			// This removes a trailing "客栈" so it is not doubled.
+			if (str.EndsWith ("客栈"))
 			{
 				str = str.Substring (0, str.Length - 2);
 			}

@@ -8,8 +8,9 @@ namespace UnityEngine.Tilemaps
         private readonly Dictionary<Vector3Int, TileBase> m_Tiles = new Dictionary<Vector3Int, TileBase>();
         // What each cell would show: the tile's sprite when it was set or last refreshed.
         private readonly Dictionary<Vector3Int, Sprite> m_Sprites = new Dictionary<Vector3Int, Sprite>();
-        private Vector3Int m_Min;
-        private Vector3Int m_Max;
+        // The bounds, serialized with the tilemap as in Unity (origin and size of the cells it spans).
+        [SerializeField] private Vector3Int m_Origin;
+        [SerializeField] private Vector3Int m_Size;
 
         [SerializeField] private Color m_Color = Color.white;
 
@@ -50,12 +51,12 @@ namespace UnityEngine.Tilemaps
         }
 
         /// <summary>
-        /// Every cell that has had a tile (size 0 when none has). Removing tiles does not shrink
-        /// it, as in Unity.
+        /// The serialized bounds, grown to every cell that has had a tile (size 0 when neither
+        /// was set). Removing tiles does not shrink it, as in Unity.
         /// </summary>
         public BoundsInt cellBounds
         {
-            get { return new BoundsInt(m_Min, m_Max - m_Min); }
+            get { return new BoundsInt(m_Origin, m_Size); }
         }
 
         public TileBase GetTile(Vector3Int position)
@@ -83,15 +84,16 @@ namespace UnityEngine.Tilemaps
                 m_Sprites.Remove(position);
                 return;
             }
-            if (m_Tiles.Count == 0 && m_Max == m_Min)
+            if (m_Tiles.Count == 0 && m_Size == Vector3Int.zero)
             {
-                m_Min = position;
-                m_Max = position + Vector3Int.one;
+                m_Origin = position;
+                m_Size = Vector3Int.one;
             }
             else
             {
-                m_Min = Vector3Int.Min(m_Min, position);
-                m_Max = Vector3Int.Max(m_Max, position + Vector3Int.one);
+                Vector3Int max = Vector3Int.Max(m_Origin + m_Size, position + Vector3Int.one);
+                m_Origin = Vector3Int.Min(m_Origin, position);
+                m_Size = max - m_Origin;
             }
             m_Tiles[position] = tile;
             RefreshTile(position);
