@@ -20,6 +20,9 @@ namespace Host
             Console.OutputEncoding = Encoding.UTF8;
             string persistent = args.Length > 0 ? args[0] : Path.Combine(Scene.Root, "persistent");
             Scene.Build(persistent);
+            // further arguments: scene files loaded beside the first one (e.g. host/UpdateScene.prefab)
+            for (int i = 1; i < args.Length; i++)
+                EngineHost.LoadScene(Path.GetFullPath(args[i]));
 
             var lines = new BlockingCollection<string>();
             var reader = new Thread(() =>

@@ -59,9 +59,13 @@ namespace GameMgr
             LogMgr.Log1("更新dic");
             foreach (string file in files)
             {
-                // Only the text before the first colon is used. For example, "ui_main:abc"
-                // registers "ui_main".
+                // Only the text before the first colon is used. Listed paths are relative to
+                // UPDATE_ASSET_PATH ("assetbundle/ui_main:abc"), while loads look a bundle up by its
+                // name, so the name right under the bundle folder is registered ("ui_main").
                 string[] f = file.Split(':');
+                string[] p = f[0].Split('/');
+                if (p.Length > 1)
+                    f[0] = p[1];
                 // Empty names and the version entries are skipped. Repeated names are ignored
                 // because Dictionary.Add would throw on a duplicate, so calling this again only
                 // adds names.

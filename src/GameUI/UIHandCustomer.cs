@@ -186,6 +186,10 @@ namespace GameUI
                 timeId = -1;
             }
 
+            // No entries, nothing to place (a count of 0 would repeat the task for good).
+            if (objs.Count == 0)
+                return;
+
             // One entry is placed every 2 frames, so each Text has its final height before the
             // next is stacked. Entries are 30 apart. For example, heights 100 and 60 give y 0 and
             // -130 and a content height of 220.

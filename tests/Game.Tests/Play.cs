@@ -12,6 +12,9 @@ namespace Game.Tests
         /// <summary>Errors and exceptions the game logged since the start.</summary>
         public static readonly List<string> Errors = new List<string>();
 
+        /// <summary>A scene file that Start loads beside the host's first scene (e.g. host/UpdateScene.prefab).</summary>
+        public static string AddScene;
+
         public static void Start(string persistent, float seconds = 2)
         {
             Application.logMessageReceived += (message, trace, type) =>
@@ -20,6 +23,8 @@ namespace Game.Tests
                     Errors.Add(message);
             };
             Host.Scene.Build(persistent);
+            if (AddScene != null)
+                EngineHost.LoadScene(AddScene);
             Wait(seconds);
         }
 

@@ -67,11 +67,19 @@ namespace UnityEngine.EventSystems
         /// <summary>
         /// Types text into the InputField on go (or its first one below): the text is set, raising
         /// onValueChanged, then editing ends, raising onEndEdit. A field that is inactive or not
-        /// interactable takes no text; with no field, a warning is logged.
+        /// interactable takes no text; with no field, a warning is logged. On a Slider (and no field),
+        /// the text is the value the slider is moved to, raising onValueChanged.
         /// </summary>
         public static void Type(GameObject go, string text)
         {
             InputField[] fields = go == null ? new InputField[0] : go.GetComponentsInChildren<InputField>();
+            Slider slider = go == null ? null : go.GetComponent<Slider>();
+            if (fields.Length == 0 && slider != null && slider.IsActive() && slider.IsInteractable()
+                && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v))
+            {
+                slider.value = v;
+                return;
+            }
             if (fields.Length == 0)
             {
                 Debug.LogWarning("No active InputField at " + (go == null ? "null" : go.name));
