@@ -67,7 +67,7 @@ namespace Host
                     GameObject target = parts.Length > 1 ? EngineHost.FindByPath(Rest(line, 1)) : null;
                     if (target == null || !target.activeInHierarchy)
                         Console.WriteLine("no active object " + Rest(line, 1));
-                    else if (!HostInput.Click(target))
+                    else if (!HostInput.Click(target) && !TapMap(target))
                         Console.WriteLine("nothing to click on " + Rest(line, 1));
                     return 0;
                 case "type":
@@ -88,6 +88,20 @@ namespace Host
             }
             Console.WriteLine("commands: click <path>, type <path> <text>, screen, wait <seconds>, quit");
             return 0;
+        }
+
+        /// <summary>
+        /// A map object (outside the canvases) has no handler of its own: as in Unity, a tap at its
+        /// place on screen falls on the touch layer over the map, which finds the object from there.
+        /// </summary>
+        public static bool TapMap(GameObject target)
+        {
+            TouchLayer touch = TouchLayer.GetIntane();
+            if (touch == null || !touch.gameObject.activeInHierarchy || target.GetComponentInParent<Canvas>() != null)
+                return false;
+            Vector2 at = touch.mCamera.WorldToScreenPoint(target.transform.position);
+            HostInput.Drag(touch.gameObject, at, at);
+            return true;
         }
 
         static string Rest(string line, int skip)

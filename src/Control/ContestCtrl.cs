@@ -144,9 +144,20 @@ namespace Control
             }
         }
 
+        /// <summary>
+        /// Sets up the next contest when none is running: one a year, starting (state 0 to 1) in
+        /// the first month of the next game year at hour 8. A contest already saved is kept.
+        /// </summary>
         public void InitContest()
         {
-
+            if(contestData == null || contestData.data != null)
+            {
+                return;
+            }
+            GameTimeData gameTimeData = TimeMgr.GetIntance().GetGameTime();
+            contestData.data = new ContestData();
+            contestData.data.state = 0;
+            contestData.data.startTime = gameTimeData.yearTime(gameTimeData.year + 1, 1, 8);
         }
 
         private void StartContest()
@@ -893,7 +904,8 @@ namespace Control
             
             
             rewardData.type = GameUI.RewardType.WAR;
-            rewardData.other = isWar;
+            // other: 0 shows the win (reward), 1 the loss (penalty).
+            rewardData.other = 1 - isWar;
             rewardData.bagList = bagList;
             // Items are granted only when the reward popup runs its forward action.
             rewardData.forwardObj = () =>{ warReward(bagList);};

@@ -621,9 +621,13 @@ namespace Control
 
                     ClerkData data = _NewClerk((int) dictionary["id"], 0.0);
 
-                    // Starting clerks are put to work, overriding the FREE status that _NewClerk
-                    // sets.
+                    // Starting clerks are put to work in the next slot of their post, overriding
+                    // the FREE status that _NewClerk sets.
                     data.sta = ClerkWorkStatus.ON_WORK;
+
+                    List<TypePosInfo> slots = data.post == ClerkPostType.CHEF ? list.chefPostList : data.post == ClerkPostType.WAITER ? list.waiterPostList : data.post == ClerkPostType.PURCHASE ? list.purchasePostList : null;
+
+                    slots?.Add(new TypePosInfo { id = data.id, pos = slots.Count + 1 });
 
                     list.list.Add(data);
 

@@ -199,6 +199,7 @@ namespace Control
                     if (now >= data.startTime)
                     {
                         data.sta = StressState.NONE;
+                        EventCenter.Send(EventType.STRESS_UPDATE);
                     }
                 }
                 else if (data.sta == StressState.ENTER)

@@ -316,6 +316,7 @@ namespace GameMap
             // Cooking stations and tint are applied last, after every yield, so the night colour
             // also reaches pieces created during the coroutine.
             AddCookTop();
+            AddEventItem();
 
             // Re-applies the stored day/night state, because freshly pooled pieces do not carry
             // the previous tint.

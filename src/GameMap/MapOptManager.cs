@@ -172,7 +172,7 @@ namespace GameMap
 
             UpdateTableShow();
             // Clerks in a post slot, the special clerk, and clerks holding a post outside the
-            // slots (the starting staff of a new record).
+            // slots.
             List<int> idList = ClerkCtrl.GetIntance().GetAllOnWorkClerk();
             foreach (int id in ClerkCtrl.GetIntance().GetClerkIdList())
             {

@@ -76,7 +76,7 @@ public class UINodeTouchItem : MonoBehaviour {
     }
 
     public void ShowPurchase() {
-    
+        nodePurchase.SetActive(true);
     }
 
     void OnBtnBuy()

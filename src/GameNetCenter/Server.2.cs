@@ -461,6 +461,7 @@ namespace GameNetCenter
         public void ClearRecord()
         {
             sql.DelRecordList();
+            userObj = null;
         }
 
         public void LoadDefaultRecord()

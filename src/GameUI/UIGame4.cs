@@ -56,6 +56,7 @@ namespace GameUI
             btnStart.onClick.AddListener(OnBtnStart);
             btnSay.onClick.AddListener(OnBtnSay);
             btnOpenTip.onClick.AddListener(OnBtnOpenTip);
+            FindComp<Button>(nodeEnd, "btnClose").onClick.AddListener(btnClose);
 
             nodeEnd.SetActive(false);
 

@@ -57,6 +57,8 @@ namespace GameUI
 		protected override void Awake()
         {
 			btnNext.onClick.AddListener(OnBtnNext);
+			// The result's button claims the reward (or takes the loss) through close().
+			FindComp<Button>(nodeResult, "btnClose").onClick.AddListener(close);
 
 			fightContent.SetActive(false);
 			nodeGame.SetActive(false);

@@ -139,7 +139,7 @@ namespace Game.Tests
                 Assert.True(Play.Shown(sys + "togMusic/btnOff"));
                 Play.Click(sys + "btnSave");
                 Play.Click(Dlg + "UISaveRecord(Clone)/listRecord/m_Content/cell1");
-                Play.Click(Dlg + "UISaveRecord(Clone)/btnSave");
+                Play.Click(Dlg + "UISaveRecord(Clone)/PanelBtn/btnSave");
                 Play.Real(1.5f);
                 Assert.Contains("保存成功!", Play.Screen());
             }, persistent);
@@ -149,7 +149,7 @@ namespace Game.Tests
                 GameUI.UIMgr.PopupUI("UIRecord", null);   // behind the health check of btnContinue
                 Play.Wait(0.5f);
                 Play.Click(Dlg + "UIRecord(Clone)/listRecord/m_Content/cell2");
-                Play.Click(Dlg + "UIRecord(Clone)/btnStart");
+                Play.Click(Dlg + "UIRecord(Clone)/PanelBtn/btnStart");
                 Play.Load();
                 var set = PlayerCtrl.GetIntance().GetSetting();
                 Assert.False(set.bgSound);

@@ -79,14 +79,17 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Closes every open dialog by its close (or OK) button, top first.</summary>
+        /// <summary>
+        /// Closes every open dialog by its close (or OK) button, top first; a talk is tapped
+        /// through (btnShow) and a fight that pops up is skipped (btnJump).
+        /// </summary>
         public static void CloseDialogs()
         {
             Transform layer = Find("2dCanvas/UILayer").transform;
             for (int i = 0; i < 20 && layer.childCount > 0; i++)
             {
                 string dlg = "2dCanvas/UILayer/" + layer.GetChild(layer.childCount - 1).name + "/";
-                foreach (string button in new[] { "UIBg/btnClose", "btnClose", "btnSure" })
+                foreach (string button in new[] { "UIBg/btnClose", "btnClose", "btnSure", "btnShow", "nodeStart/nodeTip/btnJump" })
                     if (Shown(dlg + button))
                     {
                         Click(dlg + button);

@@ -3,6 +3,10 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
 
+// One test at a time: parts of the game run on the wall clock (GTimer, UILoad), so tests that share the
+// machine's time would step their frames at uneven paces.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Game.Tests
 {
     /// <summary>
@@ -14,7 +18,12 @@ namespace Game.Tests
     {
         public static string NewFolder() => Directory.CreateTempSubdirectory("inn-").FullName;
 
-        public static void Run(Action<string> body) => Run(body, NewFolder());
+        public static void Run(Action<string> body)
+        {
+            string persistent = NewFolder();
+            try { Run(body, persistent); }
+            finally { Directory.Delete(persistent, true); }
+        }
 
         public static void Run(Action<string> body, string persistent)
         {

@@ -49,7 +49,7 @@ namespace UnityEngine
         public virtual int height => m_Height;
     }
 
-    // Pixels are clear (nothing sets them); image files give blank (0x0) textures, as the art is not read.
+    // Pixels are clear until SetPixel sets them; image files give blank (0x0) textures, as the art is not read.
     public sealed class Texture2D : Texture
     {
         readonly Color[] m_Pixels;
@@ -68,6 +68,11 @@ namespace UnityEngine
             x = Mathf.Clamp(x, 0, m_Width - 1);
             y = Mathf.Clamp(y, 0, m_Height - 1);
             return m_Pixels[y * m_Width + x];
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && x < m_Width && y >= 0 && y < m_Height) m_Pixels[y * m_Width + x] = color;
         }
     }
 
