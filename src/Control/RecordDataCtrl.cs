@@ -631,6 +631,8 @@ namespace Control
 
                     list.list.Add(data);
 
+                    list.handbookList.Add(_NewHandbook(data.id, 0.0));
+
                 }
 
             }

@@ -95,7 +95,11 @@ namespace Game.Tests
             }
             Assert.True(day.inMenu > 0);
             Assert.Equal(income, day.inMenu);
-            // What the customers paid is all the player gained in the day.
+            // What the customers paid is all the player gained in the day, with the tips given
+            // when ordering by those who then left without paying.
+            foreach (var menu in MapOptManager.GetIntance().GetCustomerMenuDatas())
+                if (menu.sta != GameBase.Type.MenuStatus.COMPLETE)
+                    paid += menu.tips;
             int gained = 0;
             foreach (int step in steps)
                 gained += System.Math.Max(0, step);
@@ -191,15 +195,16 @@ namespace Game.Tests
             Play.Wait(2);
 
             // At 4:00 the day's customers and orders are cleared; at 6:00 the clerks come to work
-            // and the day opens.
-            RunUntil("2dCanvas/UILayer/UIDayOpen(Clone)");
+            // and the day opens (and guests may walk in at once).
             GameTimeData time = TimeMgr.GetIntance().GetGameTime();
+            for (int i = 0; i < 6000 && time.hour != 5; i++)
+                Play.Wait(0.1f);
+            Assert.Empty(Inn.Guests());
+            Assert.Empty(MapOptManager.GetIntance().GetCustomerMenuDatas());
+            RunUntil("2dCanvas/UILayer/UIDayOpen(Clone)");
             Assert.Equal(2, time.mon);
             Assert.Equal(6, time.hour);
             Assert.Equal(TimeMgr.GetDaySpeed(), GameTimeData.timeSpeed);
-            Assert.Equal("0", Play.Text(Tips + "customerCount/txt"));
-            Assert.Equal("0", Play.Text(Tips + "foodCount/txt"));
-            Assert.Empty(MapOptManager.GetIntance().GetCustomerMenuDatas());
             Assert.Contains(GameNetCenter.Server.GetIntance().GetUserRecordData().clerkList.list, c => c.sta == GameBase.Type.ClerkWorkStatus.ON_WORK);
 
             // Customers come again, and the new day is settled in its turn.

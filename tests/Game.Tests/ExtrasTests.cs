@@ -85,6 +85,10 @@ namespace Game.Tests
             Assert.Equal(hired, Play.Text(Dlg + "UIHandbookInfo(Clone)/nodeShow/NodeClerk/txtName"));
             Assert.Equal(hired + "加入客栈", Play.Text(Dlg + "UIHandbookInfo(Clone)/listClerkInfoView/m_Content/cell1/txtInfo"));
             Play.Click(Mask);
+            // so has each of the inn's first clerks
+            Play.Click(Cell(book + "listClerkView", "NodeClerk/txtName", "王厨"));
+            Assert.Equal("王厨", Play.Text(Dlg + "UIHandbookInfo(Clone)/nodeShow/NodeClerk/txtName"));
+            Play.Click(Mask);
 
             Play.Click(book + "TabBtn/1");
             string dish = Play.Text(book + "listMenuView/m_Content/cell1/NodeFood/txtName");

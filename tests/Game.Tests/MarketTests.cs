@@ -100,6 +100,7 @@ namespace Game.Tests
             BagCtrl bag = BagCtrl.GetIntance();
             ClerkCtrl clerks = ClerkCtrl.GetIntance();
             Dictionary<int, int> before = bag.GetBagList().list.ToDictionary(i => i.id, i => i.count);
+            Assert.False(Play.Shown(Main + "boxBottom/btnPurchase"));
 
             // 8:00 the purchasing clerk goes out; the player may not haggle on the first trip
             ToHour(8);
@@ -313,6 +314,8 @@ namespace Game.Tests
                 if (!Play.Shown(Dlg + "UIGameLvUpEnd(Clone)"))
                     Settle();
             }
+            Play.Wait(0.2f);
+            Assert.True(Play.Shown(Dlg + "UIGameLvUpEnd(Clone)"), Play.Screen());
             Assert.Equal("2级", Play.Text(Dlg + "UIGameLvUpEnd(Clone)/txtLv"));
             Play.Click(Dlg + "UIGameLvUpEnd(Clone)/btnSure");
             Assert.True(Play.Shown(Dlg + "UIDayOpen(Clone)"));

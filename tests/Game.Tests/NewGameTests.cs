@@ -44,8 +44,8 @@ namespace Game.Tests
             Assert.Equal(8, time.GetGameTime().hour);
             for (int i = 0; i < 100 && !Play.Shown("2dCanvas/UILayer/UIDayOpen(Clone)"); i++)
             {
-                if (Play.Shown("2dCanvas/UILayer/UIDailyData(Clone)/btnSure1"))
-                    Play.Click("2dCanvas/UILayer/UIDailyData(Clone)/btnSure1");
+                if (Inn.Top() != null)
+                    Inn.Settle();   // the day's report, and a guest's wish when one comes
                 Play.Wait(2);
             }
             Assert.True(Play.Shown("2dCanvas/UILayer/UIDayOpen(Clone)"));

@@ -321,6 +321,120 @@ namespace Game.Tests
             Assert.Empty(Play.Errors);
         }, CopyOf(TwoSaves.Value));
 
+        [Fact]
+        public void FinishedRunsAndTheirStory()
+        {
+            string folder = World.NewFolder();
+            World.Run(p =>
+            {
+                Play.Intro(p);
+                // A save of the first year, for the third part.
+                Assert.True(SaveToSlot(1));
+                CloseMenu();
+                // Ten years on: the clock is set forward to 6:54 of year 10, month 1 (the hour 6
+                // brings UIDayOpen); at 7:00 MapMain opens the ending talk.
+                GameTimeData time = TimeMgr.GetIntance().GetGameTime();
+                time.syncTime((time.yearTime(10, 1, 6) + 9000 - time.dTick) / GameTimeData.timeSpeed);
+                const string end = "2dCanvas/UILayer/UIEndTalk(Clone)/";
+                for (int i = 0; i < 30 && Play.Find(end) == null; i++)
+                {
+                    if (Play.Shown("2dCanvas/UILayer/UIDayOpen(Clone)/btnStart"))
+                        Play.Click("2dCanvas/UILayer/UIDayOpen(Clone)/btnStart");
+                    // the year's contest is announced on the way: its talk, then its list is closed
+                    Inn.Talk();
+                    if (Play.Shown("2dCanvas/UILayer/UIStartContest(Clone)/btnClose"))
+                        Play.Click("2dCanvas/UILayer/UIStartContest(Clone)/btnClose");
+                    Play.Wait(0.2f);
+                }
+                for (int i = 0; i < 40 && !Play.Shown(end + "btnNo"); i++)
+                {
+                    if (Play.Shown(end + "btnNext"))
+                        Play.Click(end + "btnNext");
+                    else if (Play.Shown(end + "btnShow"))
+                        Play.Click(end + "btnShow");
+                    Play.Wait(0.2f);
+                }
+                // "No": the run is scored with its coins kept.
+                int coins = PlayerCtrl.GetIntance().GetMoney();
+                string name = PlayerCtrl.GetIntance().GetPlayerName();
+                File.WriteAllText(Path.Combine(p, "run.txt"), coins + " " + name);
+                Play.Click(end + "btnNo");
+                Play.Wait(3.5f);
+                const string news = "2dCanvas/UILayer/UINewHistory(Clone)/";
+                Assert.Equal(GameBase.Common.FormatMoney(coins), Play.Text(news + "txtCurScore"));
+                Assert.Contains("得到了1名", Play.Text(news + "imgSay/txtSay"));
+                Assert.True(File.Exists(Path.Combine(p, Files + "LocalClearRecordData.bin")));
+                // UIRecordStory follows on its own and types out the run's story.
+                const string story = "2dCanvas/UILayer/UIRecordStory(Clone)/";
+                for (int i = 0; i < 20 && !Play.Shown(story + "btnShow"); i++)
+                    Play.Wait(0.2f);
+                Play.Click(story + "btnShow");
+                Assert.Contains(name, Play.Text(story + "nodeNote/txtDesc"));
+                Assert.Contains("最终归隐田园。", Play.Text(story + "nodeNote/txtDesc"));
+                Assert.Equal(GameBase.Common.FormatMoney(coins), Play.Text(story + "txtScore"));
+                Play.Click(story + "UIBg/btnClose");
+                // Closing the result opens the talk that looks back on the run; it is tapped through.
+                Play.Click(news + "btnNext");
+                const string talk = "2dCanvas/UILayer/UIWishTalk(Clone)/";
+                for (int i = 0; i < 50 && Play.Find(talk) != null; i++)
+                {
+                    Play.Click(talk + "btnShow");
+                    Play.Wait(0.2f);
+                }
+                Play.CloseDialogs();
 
+                // The system menu lists the finished run.
+                Play.Click(Main + "btnSystem");
+                Play.Wait(0.4f);
+                Assert.Equal("1", Play.Text(Sys + "listRecordView/m_Content/cell1/txtRank"));
+                Assert.Equal(name, Play.Text(Sys + "listRecordView/m_Content/cell1/txtName"));
+                Assert.Equal(coins.ToString(), Play.Text(Sys + "listRecordView/m_Content/cell1/txtScore"));
+                Assert.False(Play.Shown(Sys + "imgEmpty"));
+                Assert.Empty(Play.Errors);
+            }, folder);
+            World.Run(p =>
+            {
+                string[] run = File.ReadAllText(Path.Combine(p, "run.txt")).Split(' ', 2);
+                Play.Start(p);
+                Play.Click("2dCanvas/StartView/btnRecord");
+                Play.Wait(0.4f);
+                const string history = "2dCanvas/UILayer/UIHistoryRecord(Clone)/listRecordView/m_Content/cell1/";
+                Assert.Equal("1", Play.Text(history + "txtRank"));
+                Assert.Equal(run[1], Play.Text(history + "txtName"));
+                Assert.Equal(run[0], Play.Text(history + "txtScore"));
+                Play.Click(history + "btnStory");
+                const string story = "2dCanvas/UILayer/UIRecordStory(Clone)/";
+                for (int i = 0; i < 20 && !Play.Shown(story + "btnShow"); i++)
+                    Play.Wait(0.2f);
+                Play.Click(story + "btnShow");
+                Assert.Contains(run[1], Play.Text(story + "nodeNote/txtDesc"));
+                Assert.Empty(Play.Errors);
+            }, folder);
+            World.Run(p =>
+            {
+                // In the first year's save, the system menu's clear empties the list the start
+                // screen reads.
+                Play.Start(p);
+                OpenRecords();
+                ContinueCell(2);
+                Play.Click(Main + "btnSystem");
+                Play.Wait(0.4f);
+                Assert.True(Play.Shown(Sys + "listRecordView/m_Content/cell1"));
+                Play.Click(Sys + "btnClear");
+                Assert.Contains("是否清空所有记录？", Play.Screen());
+                Play.Click(Tip + "btnOk");
+                Play.Wait(0.2f);
+                Assert.False(Play.Shown(Sys + "listRecordView/m_Content/cell1"));
+                Assert.True(Play.Shown(Sys + "imgEmpty"));
+                Assert.False(File.Exists(Path.Combine(p, Files + "LocalClearRecordData.bin")));
+                Play.Click(Sys + "btnQuit");
+                Play.Wait(0.5f);
+                Play.Click("2dCanvas/StartView/btnRecord");
+                Play.Wait(0.4f);
+                Assert.True(Play.Shown("2dCanvas/UILayer/UIHistoryRecord(Clone)/imgEmpty"));
+                Assert.False(Play.Shown("2dCanvas/UILayer/UIHistoryRecord(Clone)/listRecordView/m_Content/cell1"));
+                Assert.Empty(Play.Errors);
+            }, folder);
+        }
     }
 }
