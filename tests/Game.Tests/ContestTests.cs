@@ -32,6 +32,7 @@ namespace Game.Tests
         {
             for (int i = 0; i < 300 && !done(); i++)
                 Play.Wait(0.2f);
+            Play.Wait(0.1f);   // a dialog opened on the last frame starts (and fills itself in) on the next
             Assert.True(done());
         }
 

@@ -46,6 +46,7 @@ namespace Game.Tests
         /// </summary>
         static void RunUntil(Func<bool> done, float seconds)
         {
+            // done() is asked before each step, so what is waited for is not closed on the way
             for (float t = 0; t < seconds && !done(); t += 5)
             {
                 if (Play.Shown(UI + "UIDailyData(Clone)/btnSure2"))
@@ -53,13 +54,16 @@ namespace Game.Tests
                     Play.Click(UI + "UIDailyData(Clone)/btnSure2");
                     Play.Real(1.5f);
                 }
-                if (Play.Shown(UI + "UIDayOpen(Clone)/btnStart"))
+                if (!done() && Play.Shown(UI + "UIDayOpen(Clone)/btnStart"))
                     Play.Click(UI + "UIDayOpen(Clone)/btnStart");   // open for the day
-                Talk();
-                if (Dialogs())
+                if (!done())
+                    Talk();
+                if (!done() && Dialogs())
                     Play.CloseDialogs();
-                Play.Wait(5);
+                if (!done())
+                    Play.Wait(5);
             }
+            Assert.True(done());
         }
 
         /// <summary>The list cell showing a dish's name.</summary>
