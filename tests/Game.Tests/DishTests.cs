@@ -75,19 +75,7 @@ namespace Game.Tests
             throw new InvalidOperationException("no " + name + " in " + list);
         }
 
-        /// <summary>Whether the screen shows a text within a few seconds: the tip layer paces its queues on the wall clock.</summary>
-        static bool Shows(string text)
-        {
-            for (int i = 0; i < 20; i++)
-            {
-                if (Play.Screen().Contains(text))
-                    return true;
-                Play.Real(0.25f);
-            }
-            return false;
-        }
-
-        static bool Tip(string text) => Shows("txtTip: " + text);
+        static bool Tip(string text) => Play.Tipped("txtTip: " + text);
 
         [Fact]
         public void SetAndRemoveTodaysDishesUpToTheLevelsLimit() => World.Run(persistent =>
@@ -334,7 +322,7 @@ namespace Game.Tests
             Assert.Equal("八宝鸭", Play.Text(end + "txtName"));
             Play.Click(end + "rightBg/btnResearch");
             Assert.NotNull(menu.GetRecipeMenu(7));
-            Assert.True(Shows("NewMenuNode\n        txtName: 八宝鸭"));
+            Assert.True(Play.Tipped("NewMenuNode\n        txtName: 八宝鸭"));
 
             // closed for a day
             Talk();

@@ -447,16 +447,7 @@ namespace Game.Tests
         }
 
         /// <summary>Whether the tip shows within a few seconds (tips are paced on the wall clock).</summary>
-        static bool Tip(string text)
-        {
-            for (int i = 0; i < 30; i++)
-            {
-                if (Play.Screen().Contains("txtTip: " + text))
-                    return true;
-                Play.Real(0.1f);
-            }
-            return false;
-        }
+        static bool Tip(string text) => Play.Tipped("txtTip: " + text);
 
         /// <summary>Lets the clock run until done, or until the given hour, answering the dialogs on the way.</summary>
         static void Until(Func<bool> done, int hour)

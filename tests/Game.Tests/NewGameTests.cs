@@ -11,18 +11,6 @@ namespace Game.Tests
         const string Rename = "2dCanvas/UILayer/UIRename(Clone)/";
         const string Main = "2dCanvas/ViewLayer/UIMainLayer(Clone)/";
 
-        /// <summary>Tips queue behind the item pop-ups and are paced on the wall clock: waits up to 4 s for one.</summary>
-        static bool Tipped(string tip)
-        {
-            for (int i = 0; i < 40; i++)
-            {
-                if (Play.Screen().Contains(tip))
-                    return true;
-                Play.Real(0.1f);
-            }
-            return false;
-        }
-
         static string Input() => Play.Find(Rename + "inputText").GetComponent<UnityEngine.UI.InputField>().text;
 
         [Fact]
@@ -95,14 +83,14 @@ namespace Game.Tests
             Play.StartTalk();
             Play.Type(Rename + "inputText", "");
             Play.Click(Rename + "btnSure");
-            Assert.True(Tipped("不可为空"));
+            Assert.True(Play.Tipped("不可为空"));
             Play.Type(Rename + "inputText", "系统公告");
             Play.Click(Rename + "btnSure");
-            Assert.True(Tipped("包含非法字符"));
+            Assert.True(Play.Tipped("包含非法字符"));
             Assert.Equal("", Input());
             Play.Type(Rename + "inputText", "客栈");
             Play.Click(Rename + "btnSure");
-            Assert.True(Tipped("太简单"));
+            Assert.True(Play.Tipped("太简单"));
             Assert.True(Play.Shown(Rename + "btnSure"));
             // a single character is a name too
             Play.Type(Rename + "inputText", "福");

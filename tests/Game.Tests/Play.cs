@@ -151,5 +151,17 @@ namespace Game.Tests
         public static string Text(string path) => Find(path).GetComponent<Text>().text;
 
         public static string Screen() => Host.Program.Screen();
+
+        /// <summary>Whether the screen shows the text within 5 s: tips queue and are paced on the wall clock.</summary>
+        public static bool Tipped(string text)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                if (Screen().Contains(text))
+                    return true;
+                Real(0.1f);
+            }
+            return false;
+        }
     }
 }

@@ -22,18 +22,6 @@ namespace Game.Tests
 
         static TravelData Trip => TravelCtrl.GetIntance().CreateTravel();
 
-        /// <summary>Tips queue and are paced on the wall clock: waits up to 4 s for one.</summary>
-        static bool Tipped(string tip)
-        {
-            for (int i = 0; i < 40; i++)
-            {
-                if (Play.Screen().Contains(tip))
-                    return true;
-                Play.Real(0.1f);
-            }
-            return false;
-        }
-
         /// <summary>
         /// Clerks 104 and 105 hired (HeroMarketCtrl's call) and taken off the posts they were put
         /// on (UIClerkMgr's free button), so they wait in the rest room, free to travel.
@@ -244,7 +232,7 @@ namespace Game.Tests
 
             // While the team is out, the travel button refuses another trip.
             OpenTravel();
-            Assert.True(Tipped("有队伍正在游历呢，请耐心等待！"));
+            Assert.True(Play.Tipped("有队伍正在游历呢，请耐心等待！"));
             Assert.Null(Play.Find("2dCanvas/UILayer/UITravel(Clone)"));
             Assert.Empty(Play.Errors);
         });
@@ -261,11 +249,11 @@ namespace Game.Tests
             // Shu opens after one trip to Wei (data_travel condition [1, 1]).
             Assert.Equal("0/1", Play.Text(Travel + "panelState/nodeLockShu/txtPro"));
             PickCountry(Shu);
-            Assert.True(Tipped("地图未开启"));
+            Assert.True(Play.Tipped("地图未开启"));
             Assert.True(Play.Shown(Travel + "panelState"));
             PickCountry(Wei);
             Play.Click(Info + "btnGo");
-            Assert.True(Tipped("未选择队长"));
+            Assert.True(Play.Tipped("未选择队长"));
 
             PickClerk("mem1");
             PickClerk("mem2");
@@ -273,7 +261,7 @@ namespace Game.Tests
             // The purse spent down to 399 coins, one short of this trip's 200 + 2 * 100.
             PlayerCtrl.GetIntance().UseMoney(PlayerCtrl.GetIntance().GetMoney() - 399);
             Play.Click(Info + "btnGo");
-            Assert.True(Tipped("资金不足"));
+            Assert.True(Play.Tipped("资金不足"));
             Assert.Equal(TravelStatus.NONE, Trip.sta);
             Assert.Equal(399, PlayerCtrl.GetIntance().GetMoney());
             Assert.Equal(ClerkWorkStatus.FREE, ClerkCtrl.GetIntance().GetClerkInfo(104).sta);
@@ -293,7 +281,7 @@ namespace Game.Tests
             Play.Real(0.3f);
             Play.Type("2dCanvas/UILayer/UILuckDice(Clone)/inputText", "7");
             Play.Click("2dCanvas/UILayer/UILuckDice(Clone)/btnSure");
-            Assert.True(Tipped("超出范围，请重新输入"));
+            Assert.True(Play.Tipped("超出范围，请重新输入"));
             CloseDialogs();
             GoldDice(3);
             Assert.Equal(0, BagCtrl.GetIntance().GetItemCount(500));
@@ -403,7 +391,7 @@ namespace Game.Tests
 
             // The team rests for the rest of the day: the button cools down and refuses.
             OpenTravel();
-            Assert.True(Tipped("需要休整一下才能再次出发"));
+            Assert.True(Play.Tipped("需要休整一下才能再次出发"));
             Assert.Null(Play.Find("2dCanvas/UILayer/UITravel(Clone)"));
             CloseDialogs();
             // The next day travel opens again, and Shu with it.
