@@ -71,11 +71,12 @@ namespace Host
                         Console.WriteLine("nothing to click on " + Rest(line, 1));
                     return 0;
                 case "type":
-                    GameObject field = parts.Length > 2 ? EngineHost.FindByPath(parts[1]) : null;
+                    // with no text after the path, the field is emptied
+                    GameObject field = parts.Length > 1 ? EngineHost.FindByPath(parts[1]) : null;
                     if (field == null || !field.activeInHierarchy)
                         Console.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
                     else
-                        HostInput.Type(field, parts[2]);
+                        HostInput.Type(field, parts.Length > 2 ? parts[2] : "");
                     return 0;
                 case "screen":
                     Console.Write(Screen());

@@ -328,8 +328,7 @@ namespace Game.Tests
             Assert.False(Play.Shown("2dCanvas/UILayer/UIClerkInfo(Clone)"));
             Assert.True(Play.Shown(Market + "hero1/txtHave"));
             const string popup = "2dCanvas/UITipLayer/tipNode1/NewClerkNode";
-            for (int i = 0; i < 20 && Play.Find(popup) == null; i++)
-                Play.Real(0.2f);   // UITipLayer shows its popups on the wall clock
+            Play.Until(() => Play.Find(popup) != null);   // UITipLayer shows its popups on the wall clock
             Assert.Equal(name, Play.Text(popup + "/txtName"));
             Assert.Empty(Play.Errors);
         });

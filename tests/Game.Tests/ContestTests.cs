@@ -244,8 +244,7 @@ namespace Game.Tests
             // The second (2000) yields his place without a fight: his words, then his reward.
             DailyDataCtrl.GetIntance().UpdateMaxDayIncome(2500);
             Save();
-            for (int i = 0; i < 50 && Play.Find(Inn.UI + "UIWishTalk(Clone)") == null; i++)
-                Play.Real(0.1f);   // UISave saves half a second (wall clock) after it opens
+            Play.Until(() => Play.Find(Inn.UI + "UIWishTalk(Clone)") != null);   // UISave saves half a second (wall clock) after it opens
             Assert.Contains("甘拜下风", Inn.TalkText());
             Inn.Talk();
             Assert.Equal(gold + 5, Gold);

@@ -77,12 +77,11 @@ namespace Game.Tests
         /// <summary>Clicks the object once it is shown (dialogs open on a later frame, after the talks before them).</summary>
         public static void Tap(string path)
         {
-            for (int i = 0; i < 30 && !Play.Shown(path); i++)
+            Play.Until(() => Play.Shown(path), () =>
             {
-                Play.Real(0.1f);
                 if (!path.StartsWith(UI) || !IsTalk(path.Substring(UI.Length)))
                     Talk();
-            }
+            });
             Play.Click(path);
         }
 

@@ -283,7 +283,7 @@ namespace Game.Tests
         {
             const string game = UI + "UIChefPlaceGame1(Clone)/";
             Play.Click(game + "btnStart");
-            Play.Real(3.5f);                                   // the 3-2-1 countdown runs on the wall clock
+            Play.Until(() => !Play.Shown(game + "nodeStart"));  // the 3-2-1 countdown runs on the wall clock
             Talk();
             var dlg = Play.Find(game).GetComponent<GameUI.UIChefPlaceGame1>();
             // what the player sees as icons: the grid and the menu's ingredients

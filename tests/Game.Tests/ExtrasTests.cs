@@ -51,8 +51,7 @@ namespace Game.Tests
         /// <summary>Lets frames and real time run until the hot update has written its version file.</summary>
         static void WaitForUpdate(string persistent)
         {
-            for (int i = 0; i < 100 && !File.Exists(Path.Combine(persistent, "resources", "version.txt")); i++)
-                Play.Real(0.1f);
+            Play.Until(() => File.Exists(Path.Combine(persistent, "resources", "version.txt")));
             Play.Wait(0.1f);
         }
 
@@ -144,8 +143,7 @@ namespace Game.Tests
                 Play.Click(sys + "btnSave");
                 Play.Click(Dlg + "UISaveRecord(Clone)/listRecord/m_Content/cell1");
                 Play.Click(Dlg + "UISaveRecord(Clone)/PanelBtn/btnSave");
-                Play.Real(1.5f);
-                Assert.Contains("保存成功!", Play.Screen());
+                Assert.True(Play.Tipped("保存成功!"));
             }, persistent);
             World.Run(p =>
             {
@@ -200,8 +198,7 @@ namespace Game.Tests
             Assert.Equal("0", Play.Text(shop + "txtTimes"));
             Play.Click(shop + "btnTv");
             Assert.Equal(50, info.gold);
-            Play.Real(0.6f);
-            Assert.Contains("观看广告过于频繁", Play.Screen());
+            Assert.True(Play.Tipped("观看广告过于频繁"));
 
             int coins = info.cion;
             Play.Click(shop + "nodeReward/box1");
@@ -250,8 +247,7 @@ namespace Game.Tests
             Play.Click(Dlg + "UIItemExchange(Clone)/btnSure");
             Assert.Equal(10, info.gold);
             Assert.Equal(dice, BagCtrl.GetIntance().GetItemCount(500));
-            Play.Real(0.6f);
-            Assert.Contains("元宝不足", Play.Screen());
+            Assert.True(Play.Tipped("元宝不足"));
         });
 
         [Fact]

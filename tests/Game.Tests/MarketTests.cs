@@ -146,8 +146,7 @@ namespace Game.Tests
             Play.Click(flag);
             const string self = Dlg + "UIPurchaseSelf(Clone)/";
             // a talk open just then goes first; the haggling opens after it
-            for (int i = 0; i < 30 && !Play.Shown(self + "listPurchaseView/m_Content/cell1/btnBuy") && Settle(); i++)
-                Play.Real(0.1f);
+            Play.Until(() => Play.Shown(self + "listPurchaseView/m_Content/cell1/btnBuy"), () => { if (!Play.Shown(self)) Settle(); });
             Play.Click(self + "listPurchaseView/m_Content/cell1/btnBuy");
             // guesses from 1 up: every miss rules out the lower numbers, the hidden one is hit at last
             for (int n = 1; n <= 9 && clerks.GetPurchaseSta() == null; n++)
@@ -308,12 +307,7 @@ namespace Game.Tests
             }
             Assert.True(player.GetGameLv() == 2, Play.Screen());
             Assert.Equal(3, TimeMgr.GetIntance().GetGameTime().mon);
-            for (int i = 0; i < 100 && !Play.Shown(Dlg + "UIGameLvUpEnd(Clone)"); i++)
-            {
-                Play.Real(0.1f);
-                if (!Play.Shown(Dlg + "UIGameLvUpEnd(Clone)"))
-                    Settle();
-            }
+            Play.Until(() => Play.Shown(Dlg + "UIGameLvUpEnd(Clone)"), () => Settle());
             Play.Wait(0.2f);
             Assert.True(Play.Shown(Dlg + "UIGameLvUpEnd(Clone)"), Play.Screen());
             Assert.Equal("2级", Play.Text(Dlg + "UIGameLvUpEnd(Clone)/txtLv"));

@@ -84,6 +84,7 @@ namespace Game.Tests
             Play.Type(Rename + "inputText", "");
             Play.Click(Rename + "btnSure");
             Assert.True(Play.Tipped("不可为空"));
+            Assert.True(Play.Shown(Rename + "btnSure"));
             Play.Type(Rename + "inputText", "系统公告");
             Play.Click(Rename + "btnSure");
             Assert.True(Play.Tipped("包含非法字符"));

@@ -104,8 +104,7 @@ namespace Game.Tests
         {
             for (int i = 0; i < 30 && Find("2dCanvas/UILayer/UILoad(Clone)") == null; i++)
                 Wait(0.1f);
-            for (int i = 0; i < 100 && Find("2dCanvas/UILayer/UILoad(Clone)") != null; i++)
-                Real(0.1f);
+            Until(() => Find("2dCanvas/UILayer/UILoad(Clone)") == null);
             Real(0.3f);
         }
 
@@ -119,6 +118,23 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Frames with real time passing until done holds, each step first answering what is open
+        /// on the way; false after two minutes of wall clock, as CI's machine may be busy.
+        /// </summary>
+        public static bool Until(Func<bool> done, Action step = null)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                if (clock.Elapsed.TotalSeconds > 120)
+                    return false;
+                step?.Invoke();
+                Real(0.1f);
+            }
+            return true;
+        }
+
         public static void Wait(float seconds) => EngineHost.RunFor(seconds);
 
         public static GameObject Find(string path) => EngineHost.FindByPath(path);
@@ -129,8 +145,10 @@ namespace Game.Tests
             return go != null && go.activeInHierarchy;
         }
 
+        /// <summary>Clicks the object once it is shown (a dialog opens on a later frame).</summary>
         public static void Click(string path)
         {
+            Until(() => Shown(path));
             GameObject go = Find(path);
             if (go == null || !go.activeInHierarchy)
                 throw new InvalidOperationException("no active object " + path);
@@ -138,30 +156,26 @@ namespace Game.Tests
             Wait(0.2f);
         }
 
-        /// <summary>Types into the InputField at path, as the host's `type` does.</summary>
+        /// <summary>Types into the InputField at path through the host's `type` (no text empties it).</summary>
         public static void Type(string path, string text)
         {
+            Until(() => Shown(path));
             GameObject go = Find(path);
             if (go == null || !go.activeInHierarchy)
                 throw new InvalidOperationException("no active object " + path);
-            HostInput.Type(go, text);
+            Host.Program.Command("type " + path + " " + text);
             Wait(0.2f);
         }
 
-        public static string Text(string path) => Find(path).GetComponent<Text>().text;
+        public static string Text(string path)
+        {
+            Until(() => Find(path) != null);
+            return Find(path).GetComponent<Text>().text;
+        }
 
         public static string Screen() => Host.Program.Screen();
 
-        /// <summary>Whether the screen shows the text within 5 s: tips queue and are paced on the wall clock.</summary>
-        public static bool Tipped(string text)
-        {
-            for (int i = 0; i < 50; i++)
-            {
-                if (Screen().Contains(text))
-                    return true;
-                Real(0.1f);
-            }
-            return false;
-        }
+        /// <summary>Whether the screen shows the text: tips queue and are paced on the wall clock.</summary>
+        public static bool Tipped(string text) => Until(() => Screen().Contains(text));
     }
 }

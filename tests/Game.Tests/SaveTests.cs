@@ -293,8 +293,7 @@ namespace Game.Tests
             Play.Start(p);
             OpenRecords();
             Play.Click(Cell(1));
-            Play.Real(0.6f);
-            Assert.Contains("自动存档数据为空", Play.Screen());
+            Assert.True(Play.Tipped("自动存档数据为空"));
             Assert.False(Play.Shown(Records + "PanelBtn/btnStart"));
             ContinueCell(2);
 

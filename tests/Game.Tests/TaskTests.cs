@@ -188,8 +188,7 @@ namespace Game.Tests
             Assert.Equal(0, PlayerCtrl.GetIntance().GetMoney());
             Assert.Equal(money, PlayerCtrl.GetIntance().GetNewRecord().score);
             Assert.True(File.Exists(Path.Combine(persistent, "resources/StreamingFile/LocalClearRecordData.bin")));
-            Play.Real(4);
-            Assert.Contains("得到了1名", Play.Text(Inn.UI + "UINewHistory(Clone)/imgSay/txtSay"));
+            Assert.True(Play.Until(() => Play.Text(Inn.UI + "UINewHistory(Clone)/imgSay/txtSay").Contains("得到了1名")));
             Inn.Tap(Inn.UI + "UIRecordStory(Clone)/UIBg/btnClose");
             Inn.Tap(Inn.UI + "UINewHistory(Clone)/btnNext");
             Assert.Contains("往事如烟，一幕幕浮现眼前。", Inn.TalkText());
