@@ -125,13 +125,16 @@ namespace Game.Tests
         public static bool Until(Func<bool> done, Action step = null)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!done())
+            if (done())
+                return true;
+            do
             {
                 if (clock.Elapsed.TotalSeconds > 120)
                     return false;
                 step?.Invoke();
                 Real(0.1f);
-            }
+            } while (!done());
+            Wait(0.05f);   // what opened on the last frame starts (and fills itself in) on the next
             return true;
         }
 
