@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using StbImageSharp;
 
 namespace UnityEngine
 {
@@ -49,7 +50,7 @@ namespace UnityEngine
         public virtual int height => m_Height;
     }
 
-    // Pixels are clear until SetPixel sets them; image files give blank (0x0) textures, as the art is not read.
+    // Pixels are clear until SetPixel sets them; an image file gives its own pixels (decoded by StbImageSharp).
     public sealed class Texture2D : Texture
     {
         readonly Color[] m_Pixels;
@@ -59,6 +60,16 @@ namespace UnityEngine
             m_Width = Math.Max(0, width);
             m_Height = Math.Max(0, height);
             m_Pixels = new Color[m_Width * m_Height];
+        }
+
+        // The file's rows come top first; a texture's row 0 is the bottom one, as in Unity.
+        internal static Texture2D Read(string file)
+        {
+            ImageResult img = ImageResult.FromMemory(File.ReadAllBytes(file), ColorComponents.RedGreenBlueAlpha);
+            Texture2D tex = new Texture2D(img.Width, img.Height);
+            for (int i = 0; i < tex.m_Pixels.Length; i++)
+                tex.m_Pixels[(img.Height - 1 - i / img.Width) * img.Width + i % img.Width] = new Color32(img.Data[4 * i], img.Data[4 * i + 1], img.Data[4 * i + 2], img.Data[4 * i + 3]);
+            return tex;
         }
 
         // Coordinates outside the texture are clamped to its edge.
@@ -92,10 +103,12 @@ namespace UnityEngine
             return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), m_PixelsPerUnit = pixelsPerUnit };
         }
 
-        // A blank sprite for an image file (the art is not read).
-        internal static Sprite Blank(string name)
+        // The sprite of an image file: its whole texture, pivot in the middle.
+        internal static Sprite Read(string file, string name)
         {
-            Sprite s = Create(new Texture2D(0, 0) { name = name }, new Rect(0f, 0f, 0f, 0f), new Vector2(0.5f, 0.5f));
+            Texture2D tex = Texture2D.Read(file);
+            tex.m_Name = name;
+            Sprite s = Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             s.m_Name = name;
             return s;
         }
@@ -155,7 +168,7 @@ namespace UnityEngine
             if (t == typeof(Material)) return new Material(name);
             if (t == typeof(Sprite))
             {
-                Sprite s = Sprite.Blank(name);
+                Sprite s = Sprite.Read(file, name);
                 return requested != null && !requested.IsAssignableFrom(typeof(Sprite)) ? (Object)s.texture : s;
             }
             return null;
