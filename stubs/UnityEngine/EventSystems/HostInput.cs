@@ -50,13 +50,15 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
-        /// Pointer down, up and click on go (at its position), as Unity's input module sends them.
+        /// Pointer down, up and click on go (at its position, where Input.mousePosition is put, as a
+        /// touch there would), as Unity's input module sends them.
         /// False if nothing on go or above it handles the press or the click.
         /// </summary>
         public static bool Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy)
                 return false;
+            Input.SetMouse(go.transform.position, -1, false);
             PointerEventData data = NewPointer(go, go.transform.position);
             Press(go, data);
             bool handled = data.pointerPress != null || data.pointerDrag != null;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: no input unless the host sets the mouse (EngineHost.SetMouse); no touches.
+// Stand-in for UnityEngine.Input: no input unless the host sets the mouse (EngineHost.SetMouse, or where HostInput.Click clicks); no touches.
 using System;
 
 namespace UnityEngine
