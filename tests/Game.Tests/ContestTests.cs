@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Control;
 using GameBase.Type;
 using Xunit;
@@ -86,17 +85,8 @@ namespace Game.Tests
             Inn.Tap(Inn.Main + "boxGameLv/imgBuild");
         }
 
-        /// <summary>
-        /// A tap on a country of UIWar's map: the map finds the country by the colour of the tapped
-        /// pixel of its art, which is not written, so the handler it hands the country to is called.
-        /// </summary>
-        static void PickState(int state)
-        {
-            GameUI.UIWar ui = Play.Find(War).GetComponent<GameUI.UIWar>();
-            typeof(GameUI.UIWar).GetMethod("OnBtnState", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(int) }, null)
-                .Invoke(ui, new object[] { state });
-            Play.Wait(0.2f);
-        }
+        /// <summary>A tap on a country's region of UIWar's map (img1 to img3): the map finds the country by the colour there.</summary>
+        static void PickState(int state) => Play.Click(War + "PanelState/imgMap/img" + state);
 
         [Fact]
         public void AVoteContestIsPickedRunsOnGameTimeAndPaysItsReward() => World.Run(persistent =>

@@ -17,8 +17,6 @@ namespace Game.Tests
         const string Info = Travel + "panelTeamInfo/panelInfo/";
         const string View = "2dCanvas/UILayer/UITravelView(Clone)/";
         const string Talk = "2dCanvas/UILayer/UITaskTalk(Clone)/";
-        static readonly Color32 Wei = new Color32(134, 80, 185, 255);
-        static readonly Color32 Shu = new Color32(217, 91, 91, 255);
 
         static TravelData Trip => TravelCtrl.GetIntance().CreateTravel();
 
@@ -56,17 +54,8 @@ namespace Game.Tests
             Play.Real(0.5f);
         }
 
-        /// <summary>
-        /// A click on the country map: UITravel reads the country from the map art's colour under
-        /// the pointer; there is no art, so the map is painted in the country's colour first.
-        /// </summary>
-        static void PickCountry(Color32 color)
-        {
-            var tex = new Texture2D(1, 1);
-            tex.SetPixel(0, 0, color);
-            Play.Find(Travel + "panelState/imgMap").GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-            Play.Click(Travel + "panelState/imgMap");
-        }
+        /// <summary>A click on a country's region of the map (imgWei, imgShu): UITravel reads the country from the map's colour there.</summary>
+        static void PickCountry(string region) => Play.Click(Travel + "panelState/imgMap/" + region);
 
         static void PickClerk(string slot)
         {
@@ -152,7 +141,7 @@ namespace Game.Tests
             Play.Intro(persistent);
             FreeTwoClerks();
             OpenTravel();
-            PickCountry(Wei);
+            PickCountry("imgWei");
             PickClerk("mem1");
             PickClerk("mem2");
             Play.Click(Info + "listBudget/nodeBudget" + budget);
@@ -210,7 +199,7 @@ namespace Game.Tests
             FreeTwoClerks();
             int money = PlayerCtrl.GetIntance().GetMoney();
             OpenTravel();
-            PickCountry(Wei);
+            PickCountry("imgWei");
             Assert.Equal("魏国", Play.Text(Info + "imgTitle/txtTitle"));
             PickClerk("mem1");
             PickClerk("mem2");
@@ -248,10 +237,10 @@ namespace Game.Tests
             CloseTop();
             // Shu opens after one trip to Wei (data_travel condition [1, 1]).
             Assert.Equal("0/1", Play.Text(Travel + "panelState/nodeLockShu/txtPro"));
-            PickCountry(Shu);
+            PickCountry("imgShu");
             Assert.True(Play.Tipped("地图未开启"));
             Assert.True(Play.Shown(Travel + "panelState"));
-            PickCountry(Wei);
+            PickCountry("imgWei");
             Play.Click(Info + "btnGo");
             Assert.True(Play.Tipped("未选择队长"));
 
