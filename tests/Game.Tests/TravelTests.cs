@@ -277,9 +277,7 @@ namespace Game.Tests
             Assert.Equal(4, Trip.pos);
             Assert.Equal(13, Trip.power);
             Assert.Equal(4003, Trip.taskId);
-            for (int i = 0; i < 30 && !Play.Shown("2dCanvas/UILayer/UITaskTalk(Clone)"); i++)
-                Play.Real(0.1f);
-            Assert.True(Play.Shown("2dCanvas/UILayer/UITaskTalk(Clone)"));
+            Assert.True(Play.Until(() => Play.Shown("2dCanvas/UILayer/UITaskTalk(Clone)")));
             TalkThrough();
             Assert.True(Trip.posDone);
             Assert.True(TaskCtrl.GetIntance().IsComplete(4003));
