@@ -137,10 +137,10 @@ namespace Game.Tests
                 Play.Intro(p);
                 Play.Click(Main + "btnSystem");
                 const string sys = Dlg + "UISystem(Clone)/";
-                Play.Click(sys + "togMusic/btnOn");
-                Play.Click(sys + "togSound/btnOn");
-                Play.Type(sys + "proSound", "0.8");
-                Assert.True(Play.Shown(sys + "togMusic/btnOff"));
+                Play.Click(sys + "PanelSet/togMusic/btnOn");
+                Play.Click(sys + "PanelSet/togSound/btnOn");
+                Play.Type(sys + "PanelSet/proSound", "0.8");
+                Assert.True(Play.Shown(sys + "PanelSet/togMusic/btnOff"));
                 Play.Click(sys + "btnSave");
                 Play.Click(Dlg + "UISaveRecord(Clone)/listRecord/m_Content/cell1");
                 Play.Click(Dlg + "UISaveRecord(Clone)/PanelBtn/btnSave");
@@ -164,17 +164,31 @@ namespace Game.Tests
                 Assert.True(music.mute);
                 Assert.Equal(0.8f, music.volume, 3);
                 Play.Click(Main + "btnSystem");
-                Assert.True(Play.Shown(Dlg + "UISystem(Clone)/togMusic/btnOff"));
-                Assert.True(Play.Shown(Dlg + "UISystem(Clone)/togSound/btnOff"));
+                Assert.True(Play.Shown(Dlg + "UISystem(Clone)/PanelSet/togMusic/btnOff"));
+                Assert.True(Play.Shown(Dlg + "UISystem(Clone)/PanelSet/togSound/btnOff"));
             }, persistent);
         }
+
+        [Fact]
+        public void ATabShowsItsPageAlone() => World.Run(persistent =>
+        {
+            Play.Intro(persistent);
+            Play.Click(Main + "btnSystem");
+            const string sys = Dlg + "UISystem(Clone)/";
+            Assert.True(Play.Shown(sys + "PanelSet"));
+            Assert.False(Play.Shown(sys + "PanelRecord") || Play.Shown(sys + "PanelHelp"));
+            Play.Click(sys + "tabBtn/1");
+            Assert.True(Play.Shown(sys + "PanelRecord"));
+            Assert.False(Play.Shown(sys + "PanelSet") || Play.Shown(sys + "PanelHelp"));
+        });
 
         [Fact]
         public void HelpPagesTurnRoundInBothDirections() => World.Run(persistent =>
         {
             Play.Intro(persistent);
             Play.Click(Main + "btnSystem");
-            const string sys = Dlg + "UISystem(Clone)/";
+            const string sys = Dlg + "UISystem(Clone)/PanelHelp/";
+            Play.Click(Dlg + "UISystem(Clone)/tabBtn/2");
             string first = Play.Text(sys + "txtRule");
             Assert.Contains("厨师", first);
             Play.Click(sys + "btnNext");

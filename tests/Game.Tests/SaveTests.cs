@@ -385,11 +385,12 @@ namespace Game.Tests
 
                 // The system menu lists the finished run.
                 Play.Click(Main + "btnSystem");
+                Play.Click(Sys + "tabBtn/1");
                 Play.Wait(0.4f);
-                Assert.Equal("1", Play.Text(Sys + "listRecordView/m_Content/cell1/txtRank"));
-                Assert.Equal(name, Play.Text(Sys + "listRecordView/m_Content/cell1/txtName"));
-                Assert.Equal(coins.ToString(), Play.Text(Sys + "listRecordView/m_Content/cell1/txtScore"));
-                Assert.False(Play.Shown(Sys + "imgEmpty"));
+                Assert.Equal("1", Play.Text(Sys + "PanelRecord/listRecordView/m_Content/cell1/txtRank"));
+                Assert.Equal(name, Play.Text(Sys + "PanelRecord/listRecordView/m_Content/cell1/txtName"));
+                Assert.Equal(coins.ToString(), Play.Text(Sys + "PanelRecord/listRecordView/m_Content/cell1/txtScore"));
+                Assert.False(Play.Shown(Sys + "PanelRecord/imgEmpty"));
                 Assert.Empty(Play.Errors);
             }, folder);
             World.Run(p =>
@@ -418,14 +419,15 @@ namespace Game.Tests
                 OpenRecords();
                 ContinueCell(2);
                 Play.Click(Main + "btnSystem");
+                Play.Click(Sys + "tabBtn/1");
                 Play.Wait(0.4f);
-                Assert.True(Play.Shown(Sys + "listRecordView/m_Content/cell1"));
-                Play.Click(Sys + "btnClear");
+                Assert.True(Play.Shown(Sys + "PanelRecord/listRecordView/m_Content/cell1"));
+                Play.Click(Sys + "PanelRecord/btnClear");
                 Assert.Contains("是否清空所有记录？", Play.Screen());
                 Play.Click(Tip + "btnOk");
                 Play.Wait(0.2f);
-                Assert.False(Play.Shown(Sys + "listRecordView/m_Content/cell1"));
-                Assert.True(Play.Shown(Sys + "imgEmpty"));
+                Assert.False(Play.Shown(Sys + "PanelRecord/listRecordView/m_Content/cell1"));
+                Assert.True(Play.Shown(Sys + "PanelRecord/imgEmpty"));
                 Assert.False(File.Exists(Path.Combine(p, Files + "LocalClearRecordData.bin")));
                 Play.Click(Sys + "btnQuit");
                 Play.Wait(0.5f);
