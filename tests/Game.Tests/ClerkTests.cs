@@ -68,7 +68,7 @@ namespace Game.Tests
         static void PromoteAfu()
         {
             Play.Click(Clerk + "tabBtn/1");
-            Play.Click(Clerk + "btnPostUp");
+            Play.Click(Clerk + "PanelPostUp/btnPostUp");
             WaitReel();
             Play.Click("2dCanvas/UILayer/UINewClerkFeatures(Clone)/btnClose");
         }
@@ -213,6 +213,7 @@ namespace Game.Tests
             OpenClerk("listWaiterView");
 
             // the pay may not fall below its base
+            Play.Click(Clerk + "tabBtn/2");
             Play.Click(Clerk + "PanelSalary/btnSub");
             AssertTip("不能低于最低薪水");
             Assert.Equal(0, clerks.GetClerkInfo(Afu).addSalary);
@@ -221,8 +222,8 @@ namespace Game.Tests
             int coins = player.GetMoney();
             player.UseMoney(coins - 99, false);
             Play.Click(Clerk + "tabBtn/1");
-            Assert.False(Play.Find(Clerk + "btnPostUp").GetComponent<Button>().interactable);
-            Play.Click(Clerk + "btnPostUp");
+            Assert.False(Play.Find(Clerk + "PanelPostUp/btnPostUp").GetComponent<Button>().interactable);
+            Play.Click(Clerk + "PanelPostUp/btnPostUp");
             Assert.Equal(1, clerks.GetClerkInfo(Afu).postLv);
             player.AddMoney(coins - 99, false);
             Play.Click(Clerk + "tabBtn/0");
