@@ -156,9 +156,9 @@ namespace Game.Tests
             Assert.Equal(1, bag.GetItemCount(207));
             Play.Click(Food + "UIBg/btnClose");
 
-            // 白米饭: a click sets it in the free slot, a second click opens its page
+            // 白米饭: a click sets it in the free slot, and the slot opens its page with the feeding tab
             Play.Click(Cell(Mgr + "listFood", "白米饭"));
-            Play.Click(Cell(Mgr + "listFood", "白米饭"));
+            Play.Click(Mgr + "listMainView/m_Content/cell2");
             Play.Click(Food + "listItemView/content/cell1");
             Play.Wait(1);
             Assert.Equal(2, menu.GetMenuInfo(2).lv);
