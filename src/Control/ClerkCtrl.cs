@@ -1011,6 +1011,7 @@ namespace Control
                     // find it, and AddNewClerk can later rehire it.
                     item.sta = ClerkWorkStatus.FIRE;
                     DelClerkBuff(id);
+                    _delTeamBuff(GetConfigData("data_clerk", id)["team_buff_list"]);
 
                     SetClerkHandbookFire(id);
 
@@ -1845,17 +1846,18 @@ namespace Control
                 {
                     if (item.moodType == (int)MoodType.ANGRY)
                     {
-                        // The 600000 branch is tested first. Since any value at or above 720000
-                        // also meets it, the second branch never runs.
-                        if (time - item.angryTime >= 600000d)
-                        {
-                            item.applyLeav = true;
-                            EventCenter.Send(EventType.CLERK_MOOD_APPLY_LEAV, clerkId);
-                        }
-                        else if (time - item.angryTime >= 720000d)
+                        // The 720000 branch is tested first, so the longer threshold takes
+                        // precedence over the 600000 one.
+                        if (time - item.angryTime >= 720000d)
                         {
                             EventCenter.Send(EventType.CLERK_MOOD_LEAV, clerkId);
                             item.sta = ClerkWorkStatus.FIRE;
+                            _delTeamBuff(GetConfigData("data_clerk", clerkId)["team_buff_list"]);
+                        }
+                        else if (time - item.angryTime >= 600000d)
+                        {
+                            item.applyLeav = true;
+                            EventCenter.Send(EventType.CLERK_MOOD_APPLY_LEAV, clerkId);
                         }
                     }
 
@@ -2430,17 +2432,21 @@ namespace Control
         public float GetPopular()
         {
             // Uses base-plus-level attributes and attrListAdd for every roster entry, fired ones
-            // included. Attribute 8 is summed. Popularity is the highest add_popularity whose
+            // excluded. Glamour (GLAM) is summed. Popularity is the highest add_popularity whose
             // sum_glam threshold is reached.
             float totalGlam = 0;
             foreach (ClerkData item in this.clerkList.list)
             {
+                if (item.sta == ClerkWorkStatus.FIRE)
+                {
+                    continue;
+                }
                 List<AttrInfo> attrList = BasettrList(item.id, item.lv);
                 combineAttr(attrList, item.attrListAdd, 1);
 
                 foreach (AttrInfo attr in attrList)
                 {
-                    if (attr.id == 8)
+                    if (attr.id == (int)AttrDicType.GLAM)
                     {
                         totalGlam += attr.value;
                         break;
@@ -2841,6 +2847,21 @@ namespace Control
                 {
                     int teamBuffId = (int)list[i];
                     AddTeamBuff(teamBuffId);
+                }
+            }
+        }
+        /// <summary>
+        /// 删除-团队: a team buff that is on is re-evaluated once a member has left
+        /// </summary>
+        /// <param name="list"></param>
+        private void _delTeamBuff(JsonData list)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                int teamBuffId = (int)list[i];
+                if (TeamBuffExistCheck(teamBuffId))
+                {
+                    DelTeamBuff(teamBuffId);
                 }
             }
         }
