@@ -400,7 +400,7 @@ namespace Control
                 if (customerData.taskList[j].taskId == wishId)
                 {
                     if (customerData.taskList[j].sta == GameTaskStatus.COMPLETE)
-                        break;
+                        return;
                     customerData.taskList[j].sta = GameTaskStatus.COMPLETE;
                     WishCtrl.GetIntance().ShowWishReward(wishId);
                     break;
