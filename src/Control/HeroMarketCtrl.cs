@@ -392,8 +392,29 @@ namespace Control
                         break;
                     }
                 }
+                if (rand && ensure > 0 && !HasUnlistedRole(max >= 4 ? randomPoolList[ensure] : itemPoolList[ensure]))
+                    ensure = 0;
             }
             return selectId;
+        }
+
+        private bool HasUnlistedRole(List<int[]> pool)
+        {
+            foreach (var role in pool)
+            {
+                bool listed = false;
+                foreach (var info in listHero.list)
+                {
+                    if (info.clerkId == role[0])
+                    {
+                        listed = true;
+                        break;
+                    }
+                }
+                if (!listed)
+                    return true;
+            }
+            return false;
         }
 
         int RandomOneGood(int max)
