@@ -92,15 +92,14 @@ namespace Control
             }
             foreach (var item in letterListData.list)
             {                
-                // Returns on the first letter whose status is not 0, so letters after it are not
-                // checked for expiry in that pass.
+                // Skips letters whose status is not 0 and checks the rest for expiry.
                 if (item.sta > 0)
                 { 
-                    return;
+                    continue;
                 }
                 if (now >= item.endTime)
                 {
-                    // The status is set before the reward is granted, so a later Update stops at
+                    // The status is set before the reward is granted, so a later Update skips
                     // this letter instead of rewarding it again.
                     item.sta = 2;
                     //设置过期的状态为2
