@@ -1057,10 +1057,10 @@ namespace Control
                 bool isReady = true;
                 for (int i = 0; i < condition.Count; i++)
                 {
-                    // A condition of type 1 fails when its value equals menuId. A condition of
+                    // A condition of type 1 fails when its value differs from menuId. A condition of
                     // type 2 fails when that item is not among itemList. An entry with an empty
                     // condition list always qualifies.
-                    if (((int)condition[i][0] == 1 && (int)condition[i][1] == menuId) || ((int)condition[i][0] == 2 && (!hasItem((int)condition[i][1]))))
+                    if (((int)condition[i][0] == 1 && (int)condition[i][1] != menuId) || ((int)condition[i][0] == 2 && (!hasItem((int)condition[i][1]))))
                     {
                         isReady = false;
                         break;
