@@ -302,8 +302,8 @@ namespace Control
                     if (result)
                     {
                         data.sta = StressState.COMPLETE;
-                        // On success this talk opens, and the talk_id branch below may open it a
-                        // second time.
+                        // On success this talk opens here; the talk_id branch below is for failure
+                        // only.
                         OpenTalk(id, (int)cfg["talk_id"], !result);
                     }
                     else 
@@ -319,7 +319,7 @@ namespace Control
                         data.sta = StressState.END;
                         OpenTalk(id, (int)cfg["talk_id_end"], true);
                     }
-                    else 
+                    else if (!result)
                     {
                         OpenTalk(id, (int)cfg["talk_id"], !result);
                     }

@@ -44,8 +44,7 @@ namespace GameUI
 
         /// <summary>
         /// UIMgr hands a second talk to the open dialog; it plays after the current one. A request
-        /// equal to one playing or waiting is dropped (StressCtrl.CompleteTalk may send the same
-        /// talk twice).
+        /// equal to one playing or waiting is dropped.
         /// </summary>
         public override void RefreshDlg(object data)
         {
