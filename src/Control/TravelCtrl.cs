@@ -177,10 +177,11 @@ namespace Control
                 {
                     int addPowerGlobal = ClerkCtrl.GetIntance().GetClerkPowerAdd(item.clerkId);
                     var clerkCfg = ControlBase<TravelCtrl>.GetIntance().GetConfigData("data_clerk", item.clerkId);
-                    mulPower += System.Convert.ToInt32((int)clerkCfg["base_power"]);
+                    int clerkPower = System.Convert.ToInt32((int)clerkCfg["base_power"]);
                     //计算战力增益属性
-                    mulPower = mulPower + allPower + addPowerGlobal;
-                    item.power = mulPower;
+                    clerkPower = clerkPower + allPower + addPowerGlobal;
+                    item.power = clerkPower;
+                    mulPower += clerkPower;
                     teamNum++;
                 }
             }
@@ -514,6 +515,10 @@ namespace Control
                     }
                 }
                
+                if (taskItemList.Count == 0)
+                {
+                    return 0;
+                }
                 int index = Common.RandomId(taskItemList);
                 return taskItemList[index][0];
             }
