@@ -1233,7 +1233,7 @@ namespace GameBase
                     }
                 }
             }
-            return 0;
+            return value;
         }
 
         /// <summary>
