@@ -13,6 +13,7 @@ namespace GameMap.CBehavior
         public BehaviorTree(Behavior root)
         {
             Root = root;
+            blackboard = new Blackboard();
         }
         /// <summary>
         /// The builder uses this constructor, so every node it creates shares this blackboard.
