@@ -220,9 +220,9 @@ namespace GameMap
             else
             {
                 // With a multiplier there are four steps: a quick 0.1 s count of the base gain, a
-                // 0.5 s pause, the multiplier counting 1→mult, then the value counting from exp+up
+                // 0.5 s pause, the multiplier counting 1→mult, then the value counting from up
                 // to up*mult. For example, exp 10, up 20, mult 3, max 100: slider 0.1→0.3,
-                // "*1"→"*3", then "+30"→"+60" with the slider 0.3→0.6.
+                // "*1"→"*3", then "+20"→"+60" with the slider 0.3→0.7.
                 seq.Append(
                 DOTween.To(v =>
                 {
@@ -249,8 +249,8 @@ namespace GameMap
                         {
                             int tmp = (int)System.Math.Floor(v);
                             txt.text = "+" + tmp;
-                            slider.value = v / max;
-                        }, exp + up, nowValue, 0.5f)
+                            slider.value = (v + exp) / max;
+                        }, up, nowValue, 0.5f)
                     );
                 seq.AppendInterval(1);
                 seq.OnComplete(() =>
@@ -365,7 +365,7 @@ namespace GameMap
         /// </summary>
         public void StartTimePro(double time)
         {
-            float now = (float)TimeMgr.GetIntance().NowStampMilliseconds();
+            double now = TimeMgr.GetIntance().NowStampMilliseconds();
             if (now >= time)
             {
                 return;
@@ -393,7 +393,7 @@ namespace GameMap
         }
         private void timeLoop()
         {
-            float now = (float)TimeMgr.GetIntance().NowStampMilliseconds();
+            double now = TimeMgr.GetIntance().NowStampMilliseconds();
             if (now >= endTime)
             {
                 // This guard ensures the finish step runs once per StartTimePro.
