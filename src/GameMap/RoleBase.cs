@@ -582,7 +582,7 @@ public class RoleBase
     /// A sprite frame advances once frame reaches framerate / frameScale. For example, framerate 6
     /// at frameScale 1 shows a new frame on every seventh call, and at frameScale 1.5 the threshold
     /// is 4. When loop is 0 the animation repeats forever. When loop is above 0, the role returns
-    /// to idle once frameLoop reaches loop.
+    /// to idle at the end of its loop-th cycle (frameLoop counts the cycles already played).
     /// </summary>
     protected virtual void FrameAni()
     {
@@ -591,7 +591,7 @@ public class RoleBase
             int count = Role.frameCount(aniSta,(int)rotation);
             if (frameIndex >= count)
             {
-                if (loop > 0 && loop >= frameLoop)
+                if (loop > 0 && frameLoop + 1 >= loop)
                 {
                     PlayAni(RoleAniState.IDLE, 0);
                     return;
