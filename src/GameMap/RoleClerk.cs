@@ -1608,6 +1608,11 @@ namespace GameMap
                 MapOptManager.GetIntance().AddGoodFoodCount(1);
                 isGood = 1;
             }
+            if (data == null)
+            {
+                DelEffect();
+                return;
+            }
             EventCenter.Send<int, int, int, int>(EventType.CLERK_HANDBOOK, data.cookId, data.foodList.Count, isGood, 1);
             AddExpAndPower(3);
             //移除特效
