@@ -29,7 +29,7 @@ namespace GameMgr
 
         private static AssetBundleManifest resManifest = null;             //资源assetbundle
 
-        private Dictionary<string, int> dicCount;
+        private Dictionary<string, int> dicCount = new Dictionary<string, int>();
 
         private void Awake()
         {
@@ -85,8 +85,14 @@ namespace GameMgr
         /// <returns></returns>
         public static AssetBundle LoadAssetBundle(string name)
         {
-            // This path does not check assetCache. Since cacheAsset uses Add, loading a name that
-            // is already cached throws ArgumentException.
+            // A name that is already cached returns the cached bundle, or null once
+            // UnLoadAssetFalse has dropped it.
+            if (assetCache.ContainsKey(name))
+            {
+                AssetBundle cached;
+                assetBundleCache.TryGetValue(name, out cached);
+                return cached;
+            }
             _Loaddependencies(name);
             if (isInUpdateDic(name))
             {
@@ -319,7 +325,9 @@ namespace GameMgr
         /// </summary>
         public void LoadAsset(string name)
         {
-            dicCount[name] = dicCount[name] + 1;
+            int count;
+            dicCount.TryGetValue(name, out count);
+            dicCount[name] = count + 1;
         }
 
         /// <summary>
@@ -327,7 +335,9 @@ namespace GameMgr
         /// </summary>
         public void UnloadAsset()
         {
-            dicCount[this.name] = dicCount[this.name] - 1;
+            int count;
+            dicCount.TryGetValue(this.name, out count);
+            dicCount[this.name] = count - 1;
         }
 
         /// <summary>
