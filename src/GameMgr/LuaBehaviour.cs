@@ -41,8 +41,12 @@ namespace GameMgr
         static LuaEnv createLuaEvent()
         {
             LuaEnv luaenv = new LuaEnv();
-            luaenv.AddLoader((ref string luaPath) =>
-            {
+            luaenv.AddLoader(loadLuaFile);
+            return luaenv;
+        }
+
+        static byte[] loadLuaFile(ref string luaPath)
+        {
                 luaPath = luaPath.Replace('.', '/') + ".lua.txt";
                 string filePath =luaPath;
                 
@@ -80,8 +84,6 @@ namespace GameMgr
                 // An unfound module yields an empty chunk rather than null, so require succeeds
                 // with nothing defined instead of trying the next loader.
                 return System.Text.Encoding.UTF8.GetBytes("");
-            });
-            return luaenv;
         }
 
         #endregion
@@ -121,9 +123,10 @@ namespace GameMgr
                 scriptEnv.Set(injection.name, injection.value);
             }
             
-            // require runs a module only once per environment, so a second object with the same
-            // scriptName does not rerun it.
-            luaEnv.DoString("require '" + scriptName + "'", "chunk");
+            // Each object runs its script in its own table, so instances do not share lifecycle
+            // functions.
+            string chunkPath = scriptName;
+            luaEnv.DoString(loadLuaFile(ref chunkPath), scriptName, scriptEnv);
             
             // Lifecycle functions are optional; any missing name gives a null delegate that is
             // skipped.

@@ -51,6 +51,11 @@ namespace XLua
             return LuaTable.ToClrValues(this, result);
         }
 
+        public object[] DoString(byte[] chunk, string chunkName = "chunk", LuaTable env = null)
+        {
+            return DoString(Encoding.UTF8.GetString(chunk), chunkName, env);
+        }
+
         public LuaTable NewTable()
         {
             CheckAlive();

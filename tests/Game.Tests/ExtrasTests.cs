@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Control;
 using UnityEngine;
 using UnityEngine.UI;
@@ -312,10 +313,14 @@ namespace Game.Tests
                 {
                     Play.AddScene = UpdateScene;
                     Play.NewGame(p);
-                    // the updated intro talk carries a LuaBehaviour named "main": its start and update run
+                    // the updated intro talk carries a LuaBehaviour named "main": its start and update run,
+                    // in the behaviour's own table rather than the shared globals
                     Assert.True(Play.Shown(Dlg + "UIStartTalk(Clone)/lua"));
-                    XLua.LuaTable lua = GameMgr.LuaBehaviour.luaEnv.Global;
+                    var behaviour = Play.Find(Dlg + "UIStartTalk(Clone)/lua").GetComponent<GameMgr.LuaBehaviour>();
+                    var lua = (XLua.LuaTable)typeof(GameMgr.LuaBehaviour)
+                        .GetField("scriptEnv", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(behaviour);
                     Assert.True(lua.Get<bool>("started"));
+                    Assert.False(GameMgr.LuaBehaviour.luaEnv.Global.Get<bool>("started"));
                     double updates = lua.Get<double>("updates");
                     Play.Wait(1);
                     Assert.InRange(lua.Get<double>("updates") - updates, 55, 65);
