@@ -212,6 +212,7 @@ namespace GameMgr
         static int completeUpdateFiles;
         static void downloadFiles(string[] fileurls, Action complete)
         {
+            List<string> names = new List<string>();
             foreach (var url in fileurls)
             {
                 if (url == "")
@@ -219,8 +220,10 @@ namespace GameMgr
                 string[] ss = url.Split(':');
                 if (ss[0] == "" || ss[0] == "version" || ss[0] == "resVersion")
                     continue;
-                _instance.StartCoroutine(_instance._downloadFile(Host + "/" + ss[0], ss[0], fileurls.Length - 2, complete));
+                names.Add(ss[0]);
             }
+            foreach (var name in names)
+                _instance.StartCoroutine(_instance._downloadFile(Host + "/" + name, name, names.Count, complete));
         }
         /// <summary>
         /// 下载文件
@@ -253,10 +256,10 @@ namespace GameMgr
                     createDirIfNeed(filename);
                     createFile(Path.Combine(GameConfig.UPDATE_ASSET_PATH, filename), req.downloadHandler.data);
                     completeUpdateFiles++;
-                    if (completeUpdateFiles == allcount)
-                    {
-                        complete?.Invoke();
-                    }
+                }
+                if (completeUpdateFiles == allcount)
+                {
+                    complete?.Invoke();
                 }
             }
         }
