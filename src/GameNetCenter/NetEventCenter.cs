@@ -120,7 +120,8 @@ namespace GameNetCenter
             AddListener(MSG_PROTO, callBack);
             // cb is appended after callBack, so the callback runs before its own removal. A Send
             // already in progress still finishes its snapshot of the invocation list.
-            EventCallBack cb = () => { Off(MSG_PROTO, callBack); };
+            EventCallBack cb = null;
+            cb = () => { Off(MSG_PROTO, callBack + cb); };
             _eventDic[MSG_PROTO] = (EventCallBack)_eventDic[MSG_PROTO]
                         + callBack + cb;
 
@@ -128,7 +129,8 @@ namespace GameNetCenter
         static public void Once<T>(MSG_PROTO MSG_PROTO, EventCallBack<T> callBack)
         {
             AddListener(MSG_PROTO, callBack);
-            EventCallBack<T> cb = (T arg) => { Off<T>(MSG_PROTO, callBack); };
+            EventCallBack<T> cb = null;
+            cb = (T arg) => { Off<T>(MSG_PROTO, callBack + cb); };
             _eventDic[MSG_PROTO] = (EventCallBack<T>)_eventDic[MSG_PROTO]
                         + callBack + cb;
 
@@ -137,7 +139,8 @@ namespace GameNetCenter
         static public void Once<T, X>(MSG_PROTO MSG_PROTO, EventCallBack<T, X> callBack)
         {
             AddListener(MSG_PROTO, callBack);
-            EventCallBack<T, X> cb = (T arg1, X arg2) => { Off<T, X>(MSG_PROTO, callBack); };
+            EventCallBack<T, X> cb = null;
+            cb = (T arg1, X arg2) => { Off<T, X>(MSG_PROTO, callBack + cb); };
             _eventDic[MSG_PROTO] = (EventCallBack<T, X>)_eventDic[MSG_PROTO]
                         + callBack + cb;
 
@@ -146,7 +149,8 @@ namespace GameNetCenter
         static public void Once<T, X, Y>(MSG_PROTO MSG_PROTO, EventCallBack<T, X, Y> callBack)
         {
             AddListener(MSG_PROTO, callBack);
-            EventCallBack<T, X, Y> cb = (T arg1, X arg2, Y arg3) => { Off<T, X, Y>(MSG_PROTO, callBack); };
+            EventCallBack<T, X, Y> cb = null;
+            cb = (T arg1, X arg2, Y arg3) => { Off<T, X, Y>(MSG_PROTO, callBack + cb); };
             _eventDic[MSG_PROTO] = (EventCallBack<T, X, Y>)_eventDic[MSG_PROTO]
                         + callBack + cb;
 
@@ -154,7 +158,8 @@ namespace GameNetCenter
         static public void Once<T, X, Y, Z>(MSG_PROTO MSG_PROTO, EventCallBack<T, X, Y, Z> callBack)
         {
             AddListener(MSG_PROTO, callBack);
-            EventCallBack<T, X, Y, Z> cb = (T arg1, X arg2, Y arg3, Z arg4) => { Off<T, X, Y, Z>(MSG_PROTO, callBack); };
+            EventCallBack<T, X, Y, Z> cb = null;
+            cb = (T arg1, X arg2, Y arg3, Z arg4) => { Off<T, X, Y, Z>(MSG_PROTO, callBack + cb); };
             _eventDic[MSG_PROTO] = (EventCallBack<T, X, Y, Z>)_eventDic[MSG_PROTO]
                         + callBack + cb;
 
@@ -162,7 +167,8 @@ namespace GameNetCenter
         static public void Once<T, X, Y, Z, W>(MSG_PROTO MSG_PROTO, EventCallBack<T, X, Y, Z, W> callBack)
         {
             AddListener(MSG_PROTO, callBack);
-            EventCallBack<T, X, Y, Z, W> cb = (T arg1, X arg2, Y arg3, Z arg4, W arg5) => { Off<T, X, Y, Z, W>(MSG_PROTO, callBack); };
+            EventCallBack<T, X, Y, Z, W> cb = null;
+            cb = (T arg1, X arg2, Y arg3, Z arg4, W arg5) => { Off<T, X, Y, Z, W>(MSG_PROTO, callBack + cb); };
             _eventDic[MSG_PROTO] = (EventCallBack<T, X, Y, Z, W>)_eventDic[MSG_PROTO]
                         + callBack + cb;
 
