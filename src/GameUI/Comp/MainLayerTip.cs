@@ -112,7 +112,7 @@ namespace GameUI.Comp
 
         public void MoveUp(float height)
         {
-            transform.DOLocalMoveY(height, 1).SetEase(Ease.OutExpo);
+            moveT = transform.DOLocalMoveY(height, 1).SetEase(Ease.OutExpo);
         }
 
         /// <summary>
