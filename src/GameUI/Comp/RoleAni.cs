@@ -98,7 +98,7 @@ namespace GameUI.Comp
                 if (frameIndex >= aniSpriteList[aniSta][rotation].Count)
                 {
 //           完成，重置默认
-                    if (loop > 0 && loop >= frameLoop)
+                    if (loop > 0 && frameLoop + 1 >= loop)
                     {
                         PlayAni(RoleAniState.IDLE, 0);
                         return;
