@@ -70,9 +70,9 @@ namespace GameUI.Comp
 
         void InitBtnList()
         {
-            // With a single tab tabCell gets no listener, its name is not set to "0" and it is not
+            // With no tabs tabCell gets no listener, its name is not set to "0" and it is not
             // added to the button list.
-            if (tabList.Count > 1)
+            if (tabList.Count > 0)
             {
                 Button bt = tabCell.GetComponent<Button>();
                 // Button names hold their index, which onBtnCell reads back with int.Parse.
