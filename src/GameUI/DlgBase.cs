@@ -82,9 +82,8 @@ public class DlgBase : MonoBehaviour {
 
 	protected virtual void OnDestroy(){
 		// With closeType ALL nothing is sent here; OnBtnClose and ToClose switch the type before
-		// Destroy, so they send CLOSE_DLG twice, once directly and once here when the object is
-		// destroyed.
-		if(closeType == DlgCloseType.ALL) {
+		// Destroy and send CLOSE_DLG themselves, so nothing is sent here once bClose is set.
+		if(closeType == DlgCloseType.ALL || bClose) {
 			return;
 		}
         EventCenter.Send<string>(EventType.CLOSE_DLG, dlgName);
