@@ -174,6 +174,7 @@ namespace GameUI
             EventCenter.Off<bool>(EventType.CLERK_PURCHASE_CHANGE, IsPurchaseTime);
             EventCenter.Off(EventType.WAR_UPDATE, UpdateWarSta);
             EventCenter.Off(EventType.GUIDE_TASK_UPDATE, RefreshGuideTask);
+            RemoveWishProTimer();
 
             base.OnDestroy();
         }
@@ -677,6 +678,7 @@ namespace GameUI
             // per-second timer.
             if (wishId == proWishId)
                 return;
+            RemoveWishProTimer();
             proWishId = wishId;
             // This repeats every second and drives UpdateWishPro until RemoveWishProTimer deletes
             // it.
@@ -891,11 +893,10 @@ namespace GameUI
                 TravelData travel = TravelCtrl.GetIntance().CreateTravel();
                 GameTimeData time = TimeMgr.GetIntance().GetGameTime();
                 int[] backTimeData = Common.FormatTime3(travel.backTime);
-                // && binds tighter than ||, so this reads: (travel ended and the return month
-                // differs) or the return year differs, or there is no travel. The year test
-                // applies whatever the travel state is.
-                if (travel.sta == TravelStatus.END && backTimeData[1] != time.mon
-                    || backTimeData[0] != time.year
+                // This reads: travel ended and the return month or year differs, or there is
+                // no travel. The year test applies only to an ended travel.
+                if (travel.sta == TravelStatus.END && (backTimeData[1] != time.mon
+                    || backTimeData[0] != time.year)
                     || travel.sta == TravelStatus.NONE)
                 {
                     UIMgr.PopupUI("UIWar");
@@ -923,10 +924,10 @@ namespace GameUI
                 TravelData travel = TravelCtrl.GetIntance().CreateTravel();
                 GameTimeData time = TimeMgr.GetIntance().GetGameTime();
                 int[] backTimeData = Common.FormatTime3(travel.backTime);
-                // Same condition as in OnBtnGameLv, with the same precedence, so the war marker
-                // matches whether the button opens UIWar.
-                if (travel.sta == TravelStatus.END && backTimeData[1] != time.mon
-                    || backTimeData[0] != time.year
+                // Same condition as in OnBtnGameLv, so the war marker matches whether the button
+                // opens UIWar.
+                if (travel.sta == TravelStatus.END && (backTimeData[1] != time.mon
+                    || backTimeData[0] != time.year)
                     || travel.sta == TravelStatus.NONE)
                 {
                     imgWar.SetActive(true);
