@@ -89,6 +89,7 @@ public class NewClerkTip:UIBase
         ClerkData clerkInfo = ControlBase<ClerkCtrl>.GetIntance().GetClerkInfo(id);
         string post = ControlBase<ClerkCtrl>.GetIntance().GetPostName(clerkInfo.post);
         string str = string.Concat("等级提升至\n", Common.ColorText("green", clerkInfo.lv.ToString()), "级");
+        txtContent.text = str;
         Say("努力工作，再接再厉!");
     }
     
