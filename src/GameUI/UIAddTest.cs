@@ -43,8 +43,9 @@ namespace GameUI
         protected override void Start()
         {
             // Setting value 0 fires onValueChanged only when the value changes, so the first list
-            // may not be filled by this line if the dropdown already starts at 0.
+            // is filled directly as well.
             dropType.value = 0;
+            OnDropChange(dropType.value);
         }
 
         public void OnDropChange(int i)
