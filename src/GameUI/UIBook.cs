@@ -322,9 +322,8 @@ namespace GameUI
                 txtValue.horizontalOverflow = HorizontalWrapMode.Overflow;
                 if (value[1] >= 0)
                 {
-                    // If every value is 0 then max stays 0 and this is 0/0, which gives NaN in
-                    // double arithmetic.
-                    var height = (float)(value[1] / max * MaxHeiht);
+                    // If every value is 0 then max stays 0, so the bar is drawn with zero height.
+                    var height = max > 0 ? (float)(value[1] / max * MaxHeiht) : 0f;
                     imgNum.GetComponent<RectTransform>().sizeDelta = new Vector2(32, height);
                     imgNum.GetComponent<Image>().color = Color.white;
                     txtValue.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, height + 15);
