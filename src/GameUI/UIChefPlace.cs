@@ -62,8 +62,8 @@ namespace GameUI{
         }
         void RefreshMasterView()
         {
-            // Each pass adds another click listener to the same button, so after several
-            // selections one click calls OnBtnMaster more than once.
+            // Each pass clears the runtime click listeners on the button before adding one, so
+            // one click calls OnBtnMaster once.
             for(int i=1;i<=masteList.Count;i++)
             {
                 GameObject cell=FindObj(nodeChefList,"Cell"+i);
@@ -71,6 +71,7 @@ namespace GameUI{
                 // The loop variable is copied so each lambda keeps its own index rather than the
                 // final value of i.
                 int type=i;
+                FindComp<Button>(cell).onClick.RemoveAllListeners();
                 FindComp<Button>(cell).onClick.AddListener(()=>{
                     OnBtnMaster(type);
                 });
