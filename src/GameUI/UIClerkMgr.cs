@@ -269,9 +269,9 @@ namespace GameUI
 
         private int getSelectClerkId(int index)
         {
-            // Any index below 1 means no selection and returns id 0. Callers treat id 0 as "do
-            // nothing".
-            if (index < 1)
+            // Any index outside 1..clerkList.Count means no selection and returns id 0. Callers
+            // treat id 0 as "do nothing".
+            if (index < 1 || index > clerkList.Count)
             {
                 return 0;
             }
