@@ -166,12 +166,14 @@ namespace GameUI
             nodeStory.gameObject.SetActive(true);
             btnShowInfo.gameObject.SetActive(false);
 
+            int prevCount = talkList == null ? 0 : talkList.Count;
             talkList = GetTalkList(baseId);
 
             //隐藏chat
             GameObject nodeChat = FindObj(nodeStory, "nodeChat");
-            // Chat nodes are numbered from 1 and matched to talk lines; missing nodes are skipped.
-            for (int i = 1; i <= talkList.Count; i++)
+            // Chat nodes are numbered from 1 and matched to talk lines; those left from a longer
+            // previous story are hidden too, and missing nodes are skipped.
+            for (int i = 1; i <= Mathf.Max(prevCount, talkList.Count); i++)
             {
                 GameObject chat = FindObj(nodeChat, "chat" + i);
                 if (chat)
