@@ -79,6 +79,7 @@ namespace GameUI
                 expTwen = null;
             }
             CancelInvoke();
+            flag = false;
             base.OnDestroy();
             EventCenter.Off(EventType.MENU_ATTR_UPDATE, OnCookBack);
             EventCenter.Off(EventType.MENU_FEATURES_UPDATE, SetFeaturesInfo);
@@ -372,6 +373,7 @@ namespace GameUI
             // Ingredients are re-read after each use because counts change.
             itemIdList = ControlBase<BagCtrl>.GetIntance().GetBagSubIdList(GameBase.Type.ItemType.FOOD, 5);
             listItemView.ShowList(itemIdList.Count);
+            clickUseItem.Clear();
 
             int maxLen = content.transform.childCount;
             if (maxLen <= 0)
@@ -379,7 +381,7 @@ namespace GameUI
                 return;
             }
             // The button of every visible cell is collected for hold-to-use. This runs on each
-            // refresh and keeps appending.
+            // refresh and rebuilds the list.
             for(int i = 0; i <maxLen; i++)
             {
                 GameObject cell = content.transform.GetChild(i).gameObject;

@@ -138,6 +138,7 @@ namespace GameUI
             EventCenter.Off(EventType.MENU_ATTR_UPDATE, OnCookBack);
             EventCenter.Off(EventType.MENU_FEATURES_UPDATE, SetFeaturesInfo);
             EventCenter.Off<int>(EventType.MENU_NEW_FEATURES, NewFeatures);
+            flag = false;
             base.OnDestroy();
         }
 
