@@ -231,7 +231,7 @@ namespace GameUI
 
 			Dictionary<string, JsonData> data = GameDataConfig.getConfigData ("data_customer", customerId);
 			txtName.text = (string)data ["name"];
-			Common.GetRoleStateSpr2 ((int)data ["state"]);
+			imgCountry.sprite = Common.GetRoleStateSpr2 ((int)data ["state"]);
 			FindComp<Image> (nodeRole, "imgHead").gameObject.GetComponent<RoleAni> ().SetCustomerInfo (customerId);
 
 			var targetCutomerEndTime = CustomerCtrl.GetIntance ().GetTargetCustomerEndTime ();
