@@ -151,8 +151,8 @@ namespace GameUI
 
 			GameObject topSelect = FindObj("panelMenu", "selectInfo");
 			GameObject attrGroup = FindObj(topSelect, "PanelAttr");
-			// Slots that are within the attribute count are not re-activated here, so a slot
-			// hidden for an earlier dish stays hidden.
+			// Slots that are within the attribute count are re-activated here, so a slot
+			// hidden for an earlier dish shows again.
 			for (int i = 0; i < 5; i++) {
 				GameObject attrObj = FindObj(attrGroup, "attr" + (i + 1));
 				if (attrInfos.Count <= i) {
@@ -160,6 +160,8 @@ namespace GameUI
 						attrObj.SetActive(false);
 					continue;
 				} else {
+					if (attrObj != null)
+						attrObj.SetActive(true);
 					int attrId = attrInfos[i].id;
 					int attrValue = attrInfos[i].value;
 					foodAttrMap.SetAttrValue(attrId, attrValue);
