@@ -659,6 +659,8 @@ namespace GameUI
         private int IsOpen(int menuId, int lv)
         {
             MenuData menuData = Control.ControlBase<Control.MenuCtrl>.GetIntance().GetMenuInfo(menuId);
+            if (menuData == null)
+                return 0;
             for (int i = 0; i < menuData.featuresList.Count; i++)
             {
                 if (menuData.featuresList[i].lv == lv)
