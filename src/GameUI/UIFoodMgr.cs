@@ -227,8 +227,8 @@ namespace GameUI
                 int star = (int)foodData["star"];
                 txtLv.text = menuData.lv + "级";
 
-                // Adds a listener on every redraw without removing earlier ones, so a reused cell
-                // can hold several handlers.
+                // Clears earlier listeners on every redraw, so a reused cell holds one handler.
+                btnMain.onClick.RemoveAllListeners();
                 btnMain.onClick.AddListener(() => {
                     onRemoveMain(mainId, index);
                 });
@@ -257,6 +257,7 @@ namespace GameUI
                 txtName.text = (string)foodData["name"] + " ";
 
                 txtLv.text = menuData.lv + "级";
+                btnMain.onClick.RemoveAllListeners();
                 btnMain.onClick.AddListener(() =>
                 {
                     onRemoveMain(foodId, index);
