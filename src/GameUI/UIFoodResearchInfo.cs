@@ -225,6 +225,7 @@ namespace GameUI
             double time = SetResearchTime();
             MenuCtrl.GetIntance().SetResearchData(baseId, chefId, rate, str, time);
             isClickResearch = true;
+            btnResearch.interactable = false;
             FindComp<Text>(btnResearch.gameObject, "txt").text = "研发中";
             // Guaranteed-success luck is used up by this research.
             if (luckNum >= 100)
