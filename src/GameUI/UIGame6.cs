@@ -386,6 +386,8 @@ namespace GameUI
         {
             for (int i=0;i< maxCount;i++)
             {
+                bugList[i].transform.DOComplete();
+                duelList[i].transform.DOComplete();
                 // The hit band is the 100 units at the bottom edge of the view, from -contentY to
                 // -contentY + 100, read before this step's move begins.
                 if (duelList[i].transform.localPosition.y <= -contentY + 100 && duelList[i].transform.localPosition.y >= -contentY)
@@ -393,7 +395,7 @@ namespace GameUI
                     idUpperBoxLeft = (duelList[i].transform.localPosition.x- contentX) < 0;
                 }
                 // All bugs and cells slide down one row over 0.1 s. Presses that come faster than
-                // this read positions mid-tween.
+                // this finish the previous step first.
                 bugList[i].transform.DOLocalMoveY((bugList[i].transform.localPosition.y - distanceY), 0.1f);
                 // The loop index is copied so that each completion callback compares against its
                 // own cell.

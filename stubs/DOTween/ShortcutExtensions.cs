@@ -1,4 +1,5 @@
 // Stand-in for DOTween's ShortcutExtensions: tweens on a Transform.
+using DG.Tweening.Core;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -95,6 +96,19 @@ namespace DG.Tweening
                 float f = lengths[i] > 0 ? Mathf.Clamp01(d / lengths[i]) : 1;
                 target.localPosition = points[i] + (points[i + 1] - points[i]) * f;
             });
+        }
+
+        // Sends every live tween of this target to its end; returns how many were completed.
+        public static int DOComplete(this Component target)
+        {
+            int count = 0;
+            foreach (Tween t in TweenManager.activeTweens.ToArray())
+            {
+                if (!t.active || !ReferenceEquals(t.target, target)) continue;
+                t.Complete();
+                count++;
+            }
+            return count;
         }
 
         static float Lerp(float start, float end, float p, bool snapping)
