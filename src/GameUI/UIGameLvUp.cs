@@ -241,7 +241,7 @@ namespace GameUI
 
                 // The same rules as RefreshCell: normal goals need proValue >= target, and
                 // FIGHT_LV needs rank <= target.
-                if (proValue < target || ((type == AchievType.FIGHT_LV) && (proValue > target)))
+                if (((type != AchievType.FIGHT_LV) && (proValue < target)) || ((type == AchievType.FIGHT_LV) && (proValue > target)))
                 {
                     isChange = false;
                     break;
