@@ -372,10 +372,12 @@ namespace GameUI
         }
         protected override void Update()
         {
-            // Once CompleteGame sets bEnd, both the countdown and spawning stop.
-            if (bEnd) return;
+            // Nothing runs before gameStart sets bStart; once CompleteGame sets bEnd, the
+            // countdown, spawning and dragging stop.
+            if (bEnd || !bStart) return;
             LoopTime();
             fallGif();
+            UpdateBasket();
         }
         private bool _isPress = false;
         private float mouseX;
