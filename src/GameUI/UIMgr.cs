@@ -1,7 +1,6 @@
 namespace GameUI {
 	using System.Collections.Generic;
 	using UnityEngine;
-	using System.IO;
 
 	/// <summary>
 	/// Single-instance manager for dialogs on UILayer and views on ViewLayer. It tracks dialogs,
@@ -175,7 +174,7 @@ namespace GameUI {
 			
 		private void _openLocal(string name ,bool isPop ,object argv) 
 		{
-			GameObject obj = Resources.Load (Path.Combine(localPrefabPath, name)) as GameObject;
+			GameObject obj = Resources.Load (localPrefabPath + "/" + name) as GameObject;
 			if (obj) { 
 				_newDlgUI (obj, name, isPop, argv);
 			}
@@ -449,7 +448,7 @@ namespace GameUI {
 
 		private void _openLocalView(string name ,bool isPop ,object argv) 
 		{
-			GameObject obj = Resources.Load (Path.Combine(localPrefabPath, name)) as GameObject;
+			GameObject obj = Resources.Load (localPrefabPath + "/" + name) as GameObject;
 			if (obj) { 
 				_openView (obj, name, isPop, argv);
 			}

@@ -301,7 +301,7 @@ namespace GameUI
         {
             // Waits one frame so the word file is loaded after the dialog's first frame.
             yield return null;
-            var filePath = System.IO.Path.Combine("config", "SentWords");
+            var filePath = "config/SentWords";
             var textData = UnityEngine.Resources.Load<TextAsset>(filePath).text;
             // The word file is a single string with entries separated by '、'.
             SentiWords = textData.Split('、');
@@ -310,7 +310,7 @@ namespace GameUI
         public static bool NameCheck(string t)
         {
             if (SentiWords == null)
-                SentiWords = UnityEngine.Resources.Load<TextAsset>(System.IO.Path.Combine("config", "SentWords")).text.Split('、');
+                SentiWords = UnityEngine.Resources.Load<TextAsset>("config/SentWords").text.Split('、');
             foreach (var item in SentiWords)
             {
                 // Empty entries, for example from a trailing separator, are skipped; otherwise
