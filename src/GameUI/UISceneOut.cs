@@ -140,9 +140,9 @@ namespace GameUI
 			WarOpen warD = ControlBase<ContestCtrl> .GetIntance().warOpenData();
 			GameTimeData timeD = GameMap.TimeMgr.GetIntance().GetGameTime();
 			int[] datas = Common.FormatTime3 (warD.backTime);
-			// && binds tighter than ||. So this is true if the war has ended in a different month,
-			// if the year differs, or if the status is 0.
-			if (warD.sta == TravelStatus.END && datas[1] != timeD.mon || datas[0] != timeD.year || (int)warD.sta == 0)
+			// This is true if the war has ended in a different month or year,
+			// or if the status is 0.
+			if (warD.sta == TravelStatus.END && (datas[1] != timeD.mon || datas[0] != timeD.year) || (int)warD.sta == 0)
 			{
 				if (ControlBase<FuncCtrl>.GetIntance().IsFuncOpen(FuncType.TRAVEL, timeD.dTick, true))
 				{
