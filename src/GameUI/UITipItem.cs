@@ -172,12 +172,12 @@ namespace GameUI
                 txtCount.text =( Control.ControlBase<Control.TravelCtrl>.GetIntance().TravelBagCount(
                     itemId,GameBase.Type.RewardType.ITEM) +
                     Control.ControlBase<Control.BagCtrl>.GetIntance().GetItemCount(itemId)).ToString();
+                rewardName = (string)rewards["name"];
                 Dictionary<string, JsonData> itemData = GetConfigData("data_item", itemId);
                 SetMarketItem((string)rewards["icon"],(string)itemData["item_desc"],
                     GameBase.Common.GetTypeName((int)itemData["base_type"]));
                 txtPrice.text = ((int)market["cost"] * discount / 100).ToString();
                 txtMaxCount.text = maxCount.ToString();
-                rewardName = (string)rewards["name"];
                 return;
             }
             else if(shopType == BuyShopType.MYSTERIOUS)
