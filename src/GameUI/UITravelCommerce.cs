@@ -41,10 +41,11 @@ namespace GameUI
 
         protected override void Start()
         {
-            // The market list is rebuilt with dragging off here and the cargo list gets dragging
-            // on in StartEnd. Both lists are shown again there, so the data is refreshed twice on
+            // Market-list dragging stays off while the dialog opens; StartEnd turns it back on, and
+            // the cargo list's. Both lists are shown again there, so the data is refreshed twice on
             // open.
             listMarketView.dragEnable(false);
+            base.Start();
             UpdateMarketInfo();
             UpdateBagInfo();
         }
@@ -53,6 +54,7 @@ namespace GameUI
         {
             base.StartEnd();
             listBagView.dragEnable(true);
+            listMarketView.dragEnable(true);
             UpdateMarketInfo();
             UpdateBagInfo();
         }
