@@ -26,9 +26,9 @@ namespace GameUI
         List<int> rankList;
         protected override void Awake()
         {
-            // Subscribed before base.Awake, so a WEALTH_UPDATE raised during setup still redraws;
-            // OnDestroy removes it to avoid calls on a destroyed dialog.
+            // OnDestroy removes this listener so a destroyed dialog gets no calls.
             EventCenter.On(EventType.WEALTH_UPDATE, SetRankInfo);
+            base.Awake();
             nodeFight = FindObj(nodeRank, "btnFight");
             nodeMy = FindObj(nodeRank, "nodeMy");
         }
