@@ -365,6 +365,15 @@ namespace Game.Tests
             Inn.Tap(Inn.Main + "boxGameLv/imgBuild");
             Assert.Contains("需要休整一下才能再次出发", tips);
             Assert.Equal("需要休整一下，明天就可以再次集结了", Play.Text(War + "txtSta"));
+
+            // Nor while a travel team is away, on a trip that ends in the next year.
+            Play.Click("2dCanvas/UIMgr/uiMask");
+            var trip = TravelCtrl.GetIntance().CreateTravel();
+            trip.sta = TravelStatus.RETURN;
+            trip.backTime = Time.yearTime(Time.year + 1, 1, 8);
+            Inn.Tap(Inn.Main + "boxGameLv/imgBuild");
+            Assert.False(Play.Shown(Inn.UI + "UIWar(Clone)"));
+            Assert.Contains("正在游历中", Play.Text(Tip + "txtContent"));
             Assert.Empty(Play.Errors);
         });
     }

@@ -261,6 +261,47 @@ namespace Game.Tests
             Assert.Empty(Play.Errors);
         });
 
+        /// <summary>The scholar's like raised to level 2, where his wish opens, and the wish helped on.</summary>
+        static void HelpTheScholar()
+        {
+            CustomerCtrl.GetIntance().UpdateCustomerCis(1, 60);
+            Inn.Talk();
+            Inn.Tap(Inn.Main + "boxWish");
+            Inn.Tap(Inn.UI + "UIWish(Clone)/wishListView/m_Content/cell1/btnHelp");
+            Inn.Talk();
+            Assert.Equal(WishState.START, WishCtrl.GetIntance().GetWishData(1).state);
+            Inn.Settle();
+        }
+
+        [Fact]
+        public void AMultipliedLikeGainFillsTheBarToTheNewTotal() => World.Run(persistent =>
+        {
+            Inn.Open(persistent);
+            GameMap.NodeChat chat = GameMap.UIMapLayer.GetIntance().GetChatNode();
+            // 10 of 100 held, 20 gained, times 3: the gain counts up to "+60", the bar to (10 + 60) / 100
+            chat.ExpUp(10, 20, 100, 3);
+            Play.Wait(5);
+            Assert.Equal("+60", chat.upArrow.transform.Find("txtValue").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(0.7f, chat.imgLike.transform.Find("Slider").GetComponent<UnityEngine.UI.Slider>().value, 3);
+        });
+
+        [Fact]
+        public void AWishInProgressLeavesNoTimerBehindWhenTheGameIsQuit() => World.Run(persistent =>
+        {
+            Inn.Open(persistent);
+            HelpTheScholar();
+            Inn.Tap(Inn.Main + "btnSystem");
+            Inn.Tap(Inn.UI + "UISystem(Clone)/btnQuit");
+            // a new game from the start screen, and the same wish there to its end
+            Play.NewRecord();
+            Play.TakeIntro();
+            Inn.Settle();
+            HelpTheScholar();
+            Play.Wait(20);
+            Play.Real(3);
+            Assert.Empty(Play.Errors);
+        });
+
         [Fact]
         public void AStressEventFromStartToEnd() => World.Run(persistent =>
         {

@@ -218,6 +218,19 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void ADialogClosedByItsButtonResumesTheDayOnce() => World.Run(persistent =>
+        {
+            Inn.Open(persistent);
+            int done = 0;
+            EventCenter.On(EventType.CLOSE_DLG_DONE, () => done++);
+            Play.Click(Inn.Main + "btnBag");
+            Play.Click(Inn.UI + "UIBag(Clone)/UIBg/btnClose");
+            Play.Wait(0.5f);
+            Assert.Null(Inn.Top());
+            Assert.Equal(1, done);
+        });
+
+        [Fact]
         public void CustomersInTheShopWhenSavedWalkBackInWhenLoaded()
         {
             string persistent = World.NewFolder();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Control;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -117,6 +118,22 @@ namespace Game.Tests
             Play.Wait(1);
             Assert.Null(Play.Find(Mgr));
             Assert.Equal(new List<int> { 2, 1 }, new List<int> { menu.GetMainMenuId(1), menu.GetMainMenuId(2) });
+        });
+
+        [Fact]
+        public void APressOnASignatureSlotTakesOnlyItsOwnDish() => World.Run(persistent =>
+        {
+            Play.Intro(persistent);
+            MenuCtrl menu = MenuCtrl.GetIntance();
+            OpenFoodMgr();
+            // slot 1 is redrawn with 红烧肉, then 阳春面, while 红烧肉 moves to slot 2
+            Play.Click(Mgr + "listMainView/m_Content/cell1/mainMenu/btnMain");
+            Play.Click(Cell(Mgr + "listFood", "阳春面"));
+            Play.Click(Cell(Mgr + "listFood", "红烧肉"));
+            Assert.Equal(new List<int> { 1, 3 }, new List<int> { menu.GetMainMenuId(1), menu.GetMainMenuId(2) });
+            Play.Click(Mgr + "listMainView/m_Content/cell1/mainMenu/btnMain");
+            Assert.False(menu.IsMain(1));
+            Assert.True(menu.IsMain(3));
         });
 
         [Fact]
@@ -237,6 +254,7 @@ namespace Game.Tests
             Play.Click(UI + "UIClerkChooseList(Clone)/clerkListView/m_Content/cell1");
             Assert.Equal("100%", Play.Text(info + "testRate"));
             Play.Click(info + "btnResearch");
+            HostInput.Click(Play.Find(info + "btnResearch"));   // a second tap before the dialog closes
             Assert.Equal(5, menu.ResearchMenuData().id);
             Assert.Equal(greens - 1, BagCtrl.GetIntance().GetItemCount(206));
             Assert.NotNull(Play.Find("2dCanvas/UITipLayer/CookAni"));
@@ -276,6 +294,11 @@ namespace Game.Tests
             Play.Click(Cell(list, "桂花酒") + "/rightBg/btnResearch");
             Assert.True(Tip("当前已有菜品正在研发"));
             Assert.Equal(5, MenuCtrl.GetIntance().ResearchMenuData().id);
+
+            // the page of a dish not owned yet tells nothing of its features
+            Play.Click(Cell(list, "八宝鸭"));
+            Play.Click(Food + "features1");
+            Assert.Empty(Play.Errors);
         });
 
         /// <summary>Plays the ingredient game: the menu's ingredients, in order, twice.</summary>

@@ -35,6 +35,12 @@ namespace Game.Tests
         public static void NewGame(string persistent)
         {
             Start(persistent);
+            NewRecord();
+        }
+
+        /// <summary>A new game from the start screen, behind its health check, then the load.</summary>
+        public static void NewRecord()
+        {
             var view = Find("2dCanvas/StartView").GetComponent<GameUI.StartView>();
             EventCenter.Once(EventType.RECORD_SELECT, (EventCallBack<string>)Delegate.CreateDelegate(typeof(EventCallBack<string>), view, "OnRecordSelect"));
             Control.RecordDataCtrl.GetIntance().CreateNewEmptyRecord();
@@ -49,6 +55,12 @@ namespace Game.Tests
         public static void Intro(string persistent)
         {
             NewGame(persistent);
+            TakeIntro();
+        }
+
+        /// <summary>The intro of a new game, once loaded, as Intro takes it.</summary>
+        public static void TakeIntro()
+        {
             StartTalk();
             Click("2dCanvas/UILayer/UIRename(Clone)/btnSure");
             Real(0.5f);

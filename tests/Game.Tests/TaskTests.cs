@@ -26,6 +26,9 @@ namespace Game.Tests
             Inn.Tap(Inn.UI + "UITaskTalk(Clone)/btn1");
             Assert.Equal(money - 20, PlayerCtrl.GetIntance().GetMoney());
             Assert.True(TaskCtrl.GetIntance().IsComplete(5001));
+            // The round waits for its start, however long the tip is read.
+            Play.Wait(47);
+            Assert.False(Play.Shown(Inn.UI + "UITipFightReward(Clone)"));
             Inn.Tap(Inn.UI + "UIPick(Clone)/btnStart");
             Play.Wait(50);
             Inn.Tap(Inn.UI + "UITipFightReward(Clone)/btnSure");

@@ -214,6 +214,8 @@ namespace Game.Tests
             Assert.Equal(new[] { 104, 105, 0 }, Trip.clerkList.ConvertAll(c => c.clerkId));
             Assert.Equal(200, Trip.cion);
             Assert.Equal(14, Trip.power);
+            // each slot holds its own clerk's power, and the bag five times their sum
+            Assert.Equal(5 * (Trip.clerkList[0].power + Trip.clerkList[1].power), Trip.maxBag);
             Assert.Equal(ClerkWorkStatus.TRAVEL, ClerkCtrl.GetIntance().GetClerkInfo(104).sta);
             Assert.Equal("派遣中", Play.Text("2dCanvas/ViewLayer/UIMainLayer(Clone)/boxTravelSta/txtSta"));
             TalkThrough();
@@ -254,6 +256,15 @@ namespace Game.Tests
             Assert.Equal(TravelStatus.NONE, Trip.sta);
             Assert.Equal(399, PlayerCtrl.GetIntance().GetMoney());
             Assert.Equal(ClerkWorkStatus.FREE, ClerkCtrl.GetIntance().GetClerkInfo(104).sta);
+
+            // Nor while a war team is away, on a war that ends in the next year.
+            CloseDialogs();
+            WarOpen war = ContestCtrl.GetIntance().warOpenData();
+            war.sta = TravelStatus.GOING;
+            war.backTime = TimeMgr.GetIntance().NowMilliseconds() + GameBase.Constant._yearUnit * 1000.0;
+            OpenTravel();
+            Assert.True(Play.Tipped("外面正在战乱中"));
+            Assert.Null(Play.Find("2dCanvas/UILayer/UITravel(Clone)"));
         });
 
         [Fact]
@@ -308,6 +319,7 @@ namespace Game.Tests
             string name = Play.Text(market + "itemListView/m_Content/cell1/txtName");
             int price = int.Parse(Play.Text(market + "itemListView/m_Content/cell1/txtPrice"));
             Play.Click(market + "itemListView/m_Content/cell1");
+            Assert.Equal(name, Play.Text("2dCanvas/UILayer/UITipItem(Clone)/nodeShow/txtName"));
             Play.Click("2dCanvas/UILayer/UITipItem(Clone)/btnBuy");
             Assert.Equal(200 - price, Trip.cion);
             Assert.Single(Trip.bagList);
@@ -326,6 +338,8 @@ namespace Game.Tests
             Play.Click(View + "btnCommerce");
             Play.Real(0.3f);
             const string trade = "2dCanvas/UILayer/UITravelCommerce(Clone)/";
+            // once the dialog has opened, the market list scrolls too
+            Assert.True(Play.Until(() => Play.Find(trade + "listMarketView").GetComponent<ScrollRect>().enabled));
             int cion = Trip.cion;
             BuyCheapestGoods();
             StoreData goods = Assert.Single(Trip.storeList);
