@@ -138,6 +138,7 @@ namespace GameUI
             EventCenter.Off(EventType.MENU_ATTR_UPDATE, OnCookBack);
             EventCenter.Off(EventType.MENU_FEATURES_UPDATE, SetFeaturesInfo);
             EventCenter.Off<int>(EventType.MENU_NEW_FEATURES, NewFeatures);
+            flag = false;
             base.OnDestroy();
         }
 
@@ -658,6 +659,8 @@ namespace GameUI
         private int IsOpen(int menuId, int lv)
         {
             MenuData menuData = Control.ControlBase<Control.MenuCtrl>.GetIntance().GetMenuInfo(menuId);
+            if (menuData == null)
+                return 0;
             for (int i = 0; i < menuData.featuresList.Count; i++)
             {
                 if (menuData.featuresList[i].lv == lv)
