@@ -65,8 +65,8 @@ namespace GameUI
         private bool idUpperBoxLeft = false;
 
         /// <summary>
-        /// Index of the cell to recycle to the top after the current step; it wraps from 4 back to
-        /// 0, so it assumes maxCount is 5.
+        /// Index of the cell to recycle to the top after the current step; it wraps from
+        /// maxCount - 1 back to 0.
         /// </summary>
         private int index=0;
 
@@ -444,9 +444,7 @@ namespace GameUI
 
             index++; 
 
-            // This hardcodes 5 instead of maxCount, so changing maxCount needs this line changed
-            // too.
-            if (index == 5)
+            if (index == maxCount)
             {
                 index = 0;
             }
