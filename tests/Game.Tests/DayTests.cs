@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The inn's day on a new game's map (issue 5): serving, settlement, daily report and autosave.</summary>
+    /// <summary>The inn's day on a new game's map: serving, settlement, daily report and autosave.</summary>
     public class DayTests
     {
         const string Report = "2dCanvas/UILayer/UIDailyData(Clone)";
