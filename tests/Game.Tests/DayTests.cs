@@ -194,11 +194,12 @@ namespace Game.Tests
             Play.Click(Report + "/btnSure1");
             Play.Wait(2);
 
-            // At 4:00 the day's customers and orders are cleared; at 6:00 the clerks come to work
-            // and the day opens (and guests may walk in at once).
+            // At 4:00 the day's customers and orders are cleared (read on the frame of the reset);
+            // at 6:00 the clerks come to work and the day opens (and guests may walk in at once).
             GameTimeData time = TimeMgr.GetIntance().GetGameTime();
-            for (int i = 0; i < 6000 && time.hour != 5; i++)
-                Play.Wait(0.1f);
+            for (int i = 0; i < 60000 && time.hour != 4; i++)
+                Play.Wait(1f / 60);
+            Assert.Equal(4, time.hour);
             Assert.Empty(Inn.Guests());
             Assert.Empty(MapOptManager.GetIntance().GetCustomerMenuDatas());
             RunUntil("2dCanvas/UILayer/UIDayOpen(Clone)");
