@@ -272,35 +272,23 @@ namespace Game.Tests
             Assert.Empty(Play.Errors);
         });
 
-        /// <summary>Takes the clerk off whatever post he holds (UIClerkMgr's free button).</summary>
-        static void Free(int id)
-        {
-            var clerks = GameNetCenter.Server.GetIntance().GetUserRecordData().clerkList;
-            foreach (var (post, list) in new[] { (ClerkPostType.CHEF, clerks.chefPostList), (ClerkPostType.WAITER, clerks.waiterPostList), (ClerkPostType.PURCHASE, clerks.purchasePostList) })
-            {
-                var at = list.Find(p => p.id == id);
-                if (at != null)
-                    ClerkCtrl.GetIntance().RemovePosCherk(post, at.pos);
-            }
-        }
-
         [Fact]
         public void AFiredClerkTakesHisTeamBuffAlongAndTurnsNoneOn() => World.Run(persistent =>
         {
             Intro(persistent);
             ClerkCtrl clerks = ClerkCtrl.GetIntance();
             // 小李 freed, fired and hired again (as the hero market does): with 阿福 he makes 同乡情谊
-            Free(Li);
+            Inn.Free(Li);
             clerks.FireClerk(Li);
             clerks.AddNewClerk(Li);
             Assert.Equal(2001, clerks.GetGameBuff().GetMainTypeBuff(201).buffId);
-            Free(Li);   // hired, he was put on a post
+            Inn.Free(Li);   // hired, he was put on a post
             clerks.FireClerk(Li);
             Assert.Null(clerks.GetGameBuff().GetMainTypeBuff(201));
             Assert.Empty(clerks.GetTeamBuffList());
             // 王厨 fired with 翠花 hired: 厨房双璧, off until now, stays off
             clerks.AddNewClerk(104);
-            Free(102);
+            Inn.Free(102);
             clerks.FireClerk(102);
             Assert.Null(clerks.GetGameBuff().GetMainTypeBuff(202));
             Assert.Empty(clerks.GetTeamBuffList());

@@ -127,6 +127,24 @@ namespace Game.Tests
             time.hour = hour;
         }
 
+        /// <summary>Takes the clerk off whatever post he holds (UIClerkMgr's free button).</summary>
+        public static void Free(int id)
+        {
+            ClerkList clerks = GameNetCenter.Server.GetIntance().GetUserRecordData().clerkList;
+            var posts = new System.Collections.Generic.Dictionary<GameBase.Type.ClerkPostType, System.Collections.Generic.List<TypePosInfo>>
+            {
+                [GameBase.Type.ClerkPostType.CHEF] = clerks.chefPostList,
+                [GameBase.Type.ClerkPostType.WAITER] = clerks.waiterPostList,
+                [GameBase.Type.ClerkPostType.PURCHASE] = clerks.purchasePostList,
+            };
+            foreach (var post in posts)
+            {
+                TypePosInfo at = post.Value.Find(p => p.id == id);
+                if (at != null)
+                    ClerkCtrl.GetIntance().RemovePosCherk(post.Key, at.pos);
+            }
+        }
+
         /// <summary>The guests the map has let in or walking by.</summary>
         public static System.Collections.Generic.List<GameMap.RoleCustomer> Guests() =>
             (System.Collections.Generic.List<GameMap.RoleCustomer>)typeof(GameMap.MapOptManager)

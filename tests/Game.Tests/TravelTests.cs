@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using Control;
 using GameBase.Type;
 using GameMap;
-using GameNetCenter;
 using GameNetCenter.LocalDataType;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,19 +27,7 @@ namespace Game.Tests
             foreach (int id in new[] { 104, 105 })
             {
                 ClerkCtrl.GetIntance().AddNewClerk(id);
-                ClerkList clerks = Server.GetIntance().GetUserRecordData().clerkList;
-                var posts = new Dictionary<ClerkPostType, List<TypePosInfo>>
-                {
-                    [ClerkPostType.CHEF] = clerks.chefPostList,
-                    [ClerkPostType.WAITER] = clerks.waiterPostList,
-                    [ClerkPostType.PURCHASE] = clerks.purchasePostList,
-                };
-                foreach (var post in posts)
-                {
-                    TypePosInfo at = post.Value.Find(p => p.id == id);
-                    if (at != null)
-                        ClerkCtrl.GetIntance().RemovePosCherk(post.Key, at.pos);
-                }
+                Inn.Free(id);
             }
             Play.Real(0.3f);
         }
