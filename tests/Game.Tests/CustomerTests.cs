@@ -29,14 +29,17 @@ namespace Game.Tests
 
         static bool IsTalk(string name) => name != null && (name.StartsWith("UITaskTalk") || name.StartsWith("UIStartTalk") || name.StartsWith("UIWishTalk"));
 
-        /// <summary>Reads every talk on top to its end, choosing the first answer where one is asked.</summary>
-        public static void Talk()
+        /// <summary>
+        /// Reads every talk on top to its end, choosing the first answer where one is asked; it
+        /// stops once until holds, leaving what came with it.
+        /// </summary>
+        public static void Talk(Func<bool> until = null)
         {
             for (int i = 0; i < 100; i++)
             {
                 Play.Real(i == 0 ? 0.3f : 0.1f);
                 string top = Top();
-                if (!IsTalk(top))
+                if (!IsTalk(top) || (until != null && until()))
                     return;
                 foreach (string button in new[] { "btn1", "btnShow/btnMsg", "btnShow" })
                     if (Play.Shown(UI + top + "/" + button))
@@ -47,14 +50,17 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Reads the talks and closes the dialogs, top first, until none is left (a main dish is set first where none is).</summary>
-        public static void Settle()
+        /// <summary>
+        /// Reads the talks and closes the dialogs, top first, until none is left (a main dish is set
+        /// first where none is) or until holds.
+        /// </summary>
+        public static void Settle(Func<bool> until = null)
         {
             for (int i = 0; i < 30 && Top() != null; i++)
             {
-                Talk();
+                Talk(until);
                 string top = Top();
-                if (top == null)
+                if (top == null || (until != null && until()))
                     break;
                 if (top.StartsWith("UIFoodMgr") && MenuCtrl.GetIntance().GetMainNum() == 0)
                     Play.Click(UI + top + "/listFood/m_Content/cell1");
@@ -110,7 +116,7 @@ namespace Game.Tests
             {
                 Play.Wait(1);
                 if (!done() && Top() != null)
-                    Settle();
+                    Settle(done);
             }
             Assert.True(done());
         }
