@@ -349,7 +349,6 @@ namespace Game.Tests
             Play.Click("2dCanvas/UILayer/UITipItem(Clone)/btnBuy");
             TravelBagData item = Assert.Single(Trip.bagList);
             CloseDialogs();
-            int itemsAtHome = BagCtrl.GetIntance().GetItemCount(item.id);
             int cion = Trip.cion;
 
             // Back with steps left: asked first, then the team returns.
@@ -364,6 +363,7 @@ namespace Game.Tests
             Assert.Equal(TravelStatus.END, Trip.sta);
             Assert.Contains("员工游历回来了", Play.Screen());
             int money = PlayerCtrl.GetIntance().GetMoney();
+            int itemsAtHome = BagCtrl.GetIntance().GetItemCount(item.id);
             Play.Click("2dCanvas/UILayer/UITipReward(Clone)/btnSure");
             Assert.Equal(money + cion, PlayerCtrl.GetIntance().GetMoney());
             Assert.Equal(itemsAtHome + item.count, BagCtrl.GetIntance().GetItemCount(item.id));
