@@ -212,7 +212,7 @@ namespace GameMgr
         static int completeUpdateFiles;
         static void downloadFiles(string[] fileurls, Action complete)
         {
-            List<string> names = new List<string>();
+            List<string[]> names = new List<string[]>();
             foreach (var url in fileurls)
             {
                 if (url == "")
@@ -220,17 +220,18 @@ namespace GameMgr
                 string[] ss = url.Split(':');
                 if (ss[0] == "" || ss[0] == "version" || ss[0] == "resVersion")
                     continue;
-                names.Add(ss[0]);
+                names.Add(ss);
             }
-            foreach (var name in names)
-                _instance.StartCoroutine(_instance._downloadFile(Host + "/" + name, name, names.Count, complete));
+            foreach (var ss in names)
+                _instance.StartCoroutine(_instance._downloadFile(Host + "/" + ss[0], ss[0], ss.Length > 1 ? ss[1] : "", names.Count, complete));
         }
         /// <summary>
         /// 下载文件
         /// </summary>
         /// <param name="url"></param>
+        /// <param name="md5">the file's MD5 as the server listed it; a file that differs is not written</param>
         /// <returns></returns>
-        IEnumerator _downloadFile(string url, string filename, int allcount, Action complete)
+        IEnumerator _downloadFile(string url, string filename, string md5, int allcount, Action complete)
         {
             LogMgr.Log1("共有" + allcount + "个文件需要下载，开始下载=>" + url);
             using (UnityWebRequest req = UnityWebRequest.Get(url))
@@ -243,7 +244,7 @@ namespace GameMgr
                     LogMgr.Log1(url + " -- " + req.error);
                     completeUpdateFiles++;
                 }
-                else if (!IsInsideUpdateFolder(filename))
+                else if (!IsInsideUpdateFolder(filename) || BitConverter.ToString(MD5.Create().ComputeHash(req.downloadHandler.data)).Replace("-", "").ToLower() != md5)
                 {
                     LogMgr.Log1(url + " -- " + filename);
                     completeUpdateFiles++;
