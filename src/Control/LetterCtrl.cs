@@ -196,8 +196,9 @@ namespace Control
             data.id = id;
             data.sta = 0;
             data.value = 0;
+            // The config "end_time" is in hours, as a wish's "time" is.
             var endTime = config["end_time"];
-            data.endTime = TimeMgr.GetIntance().NowMilliseconds();
+            data.endTime = TimeMgr.GetIntance().NowMilliseconds() + (int)endTime * Constant._hourUnit * 1000;
             letterListData.list.Add(data);
 
             EventCenter.Send(EventType.LETTER_UPDATE);

@@ -149,7 +149,11 @@ namespace Game.Tests
             Inn.Talk();
             LetterData letter = LetterCtrl.GetIntance().GetLetterList().list.Single();
             Assert.Equal(1, letter.id);
+            // It keeps for its end time, an hour of game time.
             Play.Wait(2);
+            Assert.Equal(0, letter.sta);
+            Assert.Equal(money, PlayerCtrl.GetIntance().GetMoney());
+            Inn.WaitFor(() => letter.sta == 2);
             // Settled once its time is up: its reward is granted, and the letter box stays hidden.
             Assert.Equal(2, letter.sta);
             Assert.Equal(money + 100, PlayerCtrl.GetIntance().GetMoney());
