@@ -217,26 +217,28 @@ namespace GameUI
 
                 Dictionary<string, JsonData> dicWish = GetConfigData("data_wish_task", wishId);
 
-                // A wish with no rewards returns early. isSucess stays false and the end panel is
-                // never shown.
+                // A wish with no rewards shows the end panel without an item, and isSucess stays
+                // false.
                 if (dicWish["reward_list"].Count == 0)
                 {
-                    return;
+                    itemGO.SetActive(false);
                 }
+                else
+                {
+                    // Only the first reward entry's id is used. Its data_reward row's first
+                    // reward_list value is taken as a collection item id.
+                    int rewardId = (int)dicWish["reward_list"][0][0];
+                    int itemId = (int)GetConfigData("data_reward", rewardId)["reward_list"][0];
 
-                // Only the first reward entry's id is used. Its data_reward row's first
-                // reward_list value is taken as a collection item id.
-                int rewardId = (int)dicWish["reward_list"][0][0];
-                int itemId = (int)GetConfigData("data_reward", rewardId)["reward_list"][0];
+                    Image itemIcon = FindComp<Image>(itemGO, "icon");
 
-                Image itemIcon = FindComp<Image>(itemGO, "icon");
+                    Dictionary<string, JsonData> dicCollection = GetConfigData("data_collection", itemId);
+                    FindComp<Text>(itemGO, "txtName").text = (string)dicCollection["name"];
+                    itemIcon.sprite = GetUISpr("ItemIcon-" + (string)dicCollection["icon"]);
+                    itemIcon.SetNativeSize();
 
-                Dictionary<string, JsonData> dicCollection = GetConfigData("data_collection", itemId);
-                FindComp<Text>(itemGO, "txtName").text = (string)dicCollection["name"];
-                itemIcon.sprite = GetUISpr("ItemIcon-" + (string)dicCollection["icon"]);
-                itemIcon.SetNativeSize();
-
-                isSucess = true;
+                    isSucess = true;
+                }
             }
             else
             {

@@ -298,6 +298,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APrayerWonForAWishWithoutRewardsStillEnds() => World.Run(persistent =>
+        {
+            Inn.Open(persistent);
+            // the scholar's prayer, as a wish designed with no rewards
+            GameMgr.GameDataConfig.getConfigData("data_wish_task", 4)["reward_list"].Clear();
+            Assert.True(CustomerCtrl.GetIntance().StartPrayGame(1));
+            Play.Real(0.5f);
+            Inn.Tap(Inn.UI + "UIGame4(Clone)/btnStart");
+            Inn.Pray();
+            // The end panel shows the win with no item, and its button closes the game.
+            Assert.True(Play.Shown(Inn.UI + "UIGame4(Clone)/nodeEnd"));
+            Assert.Equal("恭喜，完成了挑战!", Play.Text(Inn.UI + "UIGame4(Clone)/nodeEnd/nodeSucess/txtTip"));
+            Assert.False(Play.Shown(Inn.UI + "UIGame4(Clone)/nodeEnd/nodeSucess/wishItem"));
+            Inn.Tap(Inn.UI + "UIGame4(Clone)/nodeEnd/btnClose");
+            Play.Real(0.5f);
+            Assert.False(Play.Shown(Inn.UI + "UIGame4(Clone)"));
+            Assert.Equal(GameTaskStatus.COMPLETE, CustomerCtrl.GetIntance().GetCustomerInfo(1).wishTask.sta);
+            Assert.Empty(Play.Errors);
+        });
+
+        [Fact]
         public void AMultipliedLikeGainFillsTheBarToTheNewTotal() => World.Run(persistent =>
         {
             Inn.Open(persistent);
