@@ -401,16 +401,15 @@ namespace GameUI {
 
 		public void OpenNextDlg()
 		{
-			// Only pulls from the queue when no dialog is open. If a queued open gets queued
-			// again, TalkUICheck finds its name still in the list, so no duplicate is added before
-			// RemoveAt(0).
+			// Only pulls from the queue when no dialog is open. The entry leaves the queue before
+			// it opens, so an open that TalkUICheck defers again is queued anew, not lost.
 			if (GetDlgCount () > 0 || nextDataList.Count == 0) {
 				return;
 			}
 
 			NextOpenData cData = nextDataList [0];
-			_openDlg (cData.name, cData.isPop, cData.argv);
 			nextDataList.RemoveAt (0);
+			_openDlg (cData.name, cData.isPop, cData.argv);
 		}
 
 		public bool IsTalkOpen()
