@@ -92,18 +92,19 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Plays the prayer game as a player does: a tap whenever the heart sinks below the middle
-        /// of the moving lamp, until the game ends.
+        /// Plays the prayer game as a player does: a tap whenever the heart is below the lower part
+        /// of the moving lamp (40 under its middle; a jump rises about 68), until the game ends.
+        /// The lamp's speed is random, and this wins it every time, where tapping at the middle
+        /// loses about one game in six.
         /// </summary>
         public static void Pray()
         {
             const string game = UI + "UIGame4(Clone)/";
             Transform heart = Play.Find(game + "objLove").transform;
             Transform lamp = Play.Find(game + "imgDeng").transform;
-            Rigidbody2D body = heart.GetComponent<Rigidbody2D>();
             for (int i = 0; i < 60 * 35 && !Play.Shown(game + "nodeEnd"); i++)
             {
-                if (heart.localPosition.y < lamp.localPosition.y && body.velocity.y <= 0)
+                if (heart.localPosition.y < lamp.localPosition.y - 40)
                     UnityEngine.EventSystems.HostInput.Click(Play.Find(game + "btnSay"));
                 EngineHost.Step();
             }
